@@ -1,0 +1,10 @@
+namespace Peekaboo
+{
+    /// <summary>
+    /// Alignment choices for placing an element.
+    /// </summary>
+    enum AnchorPosition
+    {
+        Top, Center, Bottom, Left, Right
+    }
+}   // Peekaboo

@@ -1,0 +1,7 @@
+/// <summary>
+/// Sources of profile information.
+/// </summary>
+public enum InfoType
+{
+    LINKEDIN, FACEBOOK
+}

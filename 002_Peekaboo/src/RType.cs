@@ -1,0 +1,106 @@
+using System.Collections.Generic;
+
+namespace Peekaboo
+{
+    /// <summary>
+    /// Relationship type with a paired reverse; types with no distinct reverse point Reverse at
+    /// themselves, so Reverse is never null for listed types.
+    /// </summary>
+    public class RType
+    {
+        private static List<RType> _rTypes;
+
+        private string _name;
+        private RType _reverseRel = null;
+
+
+        public string Name
+        {
+            get
+            {
+                return _name;
+            }
+        }
+
+        public RType Reverse
+        {
+            get
+            {
+                return _reverseRel;
+            }
+        }
+
+        public override string ToString()
+        {
+            return Name;
+        }
+
+        /// <summary>
+        /// Builds the list lazily on first call and reuses it, so every RType instance is shared
+        /// and can be compared by reference.
+        /// </summary>
+        public static List<RType> RTypes()
+        {
+            if (_rTypes != null)
+            {
+                return _rTypes;
+            }
+            _rTypes = new List<RType>();
+            AddRType("Married to", "");
+            AddRType("Child of", "Parent of");
+            AddRType("Stepchild of", "Stepparent of");
+            AddRType("Grandparent of", "Grandchild of");
+            AddRType("Divorced from", "");
+            AddRType("Dating", "");
+            AddRType("Once dated", "");
+            AddRType("Works for", "Boss of");
+            AddRType("Worked for", "Former boss of");
+            AddRType("Lives with", "");
+            AddRType("Lived with", "");
+            AddRType("Sibling of", "");
+            AddRType("Step Sibling of", "");
+            AddRType("PM by", "PM of");
+            return _rTypes;
+        }
+
+        /// <summary>
+        /// An empty outName makes a self-reverse type; otherwise two entries are added, each the
+        /// other's Reverse, and both become findable by name.
+        /// </summary>
+        private static void AddRType(string inName, string outName)
+        {
+            if (outName == "")
+            {
+                RType newR = new RType();
+                newR._name = inName;
+                newR._reverseRel = newR;
+                _rTypes.Add(newR);
+                return;
+            }
+            RType newR2 = new RType();
+            newR2._name = inName;
+            RType newR3 = new RType();
+            newR3._name = outName;
+            newR2._reverseRel = newR3;
+            newR3._reverseRel = newR2;
+            _rTypes.Add(newR2);
+            _rTypes.Add(newR3);
+        }
+
+        /// <summary>
+        /// Exact, case-sensitive match over both forward and reverse names; returns null when
+        /// nothing matches.
+        /// </summary>
+        public static RType FindByName(string typeName)
+        {
+            foreach (RType t in RTypes())
+            {
+                if (t._name == typeName)
+                {
+                    return t;
+                }
+            }
+            return null;
+        }
+    }
+}

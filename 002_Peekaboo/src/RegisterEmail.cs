@@ -1,0 +1,8 @@
+using System.Windows.Forms;
+
+namespace Peekaboo
+{
+    public partial class RegisterEmail : Form
+    {
+    }
+}
