@@ -14,8 +14,8 @@ public interface ISpeechObserver
     /// <summary>Speech continuing after <see cref="Opened"/>, and after pause-gap silence.</summary>
     void Appended(ReadOnlySpan<float> frame) { }
 
-    /// <summary>A span is complete. Always preceded by <see cref="Opened"/> for the same span.</summary>
-    void Closed(SpeechSegment segment) { }
+    /// <summary>A span is complete; null when it was dropped as too short. Always preceded by <see cref="Opened"/> for the same span.</summary>
+    void Closed(SpeechSegment? segment) { }
 }
 
 /// <summary>

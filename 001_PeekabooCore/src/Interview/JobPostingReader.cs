@@ -47,9 +47,9 @@ public sealed class JobPostingReader
     public const int MinTextChars = 120;
 
     private readonly WebPageReader pages;
-    private readonly IAnswerGenerator generator;
+    private readonly IAnswerGenerator? generator;
 
-    public JobPostingReader(WebPageReader pages, IAnswerGenerator generator)
+    public JobPostingReader(WebPageReader pages, IAnswerGenerator? generator)
     {
         this.pages = pages;
         this.generator = generator;
@@ -67,7 +67,7 @@ public sealed class JobPostingReader
 
         string site = "";
         string source;
-        JobPostingData structured = null;
+        JobPostingData? structured = null;
         // Only text that parses as a link is fetched. Everything else is read as pasted text,
         // which is why pasting never touches the network.
         if (WebPageReader.TryParseUrl(text, out Uri url))
@@ -219,7 +219,7 @@ public sealed class JobPostingReader
     {
         // A missing key, a JSON null or a non-string value such as a number all become "", never
         // an exception.
-        return node[name] is JsonValue value && value.TryGetValue(out string text)
+        return node[name] is JsonValue value && value.TryGetValue(out string? text)
             ? text.Trim()
             : "";
     }

@@ -73,7 +73,7 @@ public sealed partial class LiveTranscriptBuilder
                 continue;
             // Only the interviewer's lines are filtered as backchannels. A candidate saying "okay"
             // is always kept.
-            if (run.Speaker == Speaker.Them && IsBackchannel(said))
+            if (run.Speaker == Speaker.Interviewer && IsBackchannel(said))
                 continue;
             if (lines.Count > 0 && lines[^1].Speaker == run.Speaker)
                 // Two runs of the same speaker meet once a dropped backchannel stood between them.
@@ -101,7 +101,7 @@ public sealed partial class LiveTranscriptBuilder
         var turns = new List<MockTurn>();
         foreach (LiveLine line in Lines())
         {
-            if (line.Speaker == Speaker.Them)
+            if (line.Speaker == Speaker.Interviewer)
             {
                 // Any interviewer line starts a new turn, question mark or not.
                 turns.Add(new MockTurn(line.Text, "", ""));
@@ -123,7 +123,7 @@ public sealed partial class LiveTranscriptBuilder
     }
 
     /// <summary>How many questions the interviewer asked.</summary>
-    public int Questions => Lines().Count(l => l.Speaker == Speaker.Them && IsQuestion(l.Text));
+    public int Questions => Lines().Count(l => l.Speaker == Speaker.Interviewer && IsQuestion(l.Text));
 
     [GeneratedRegex(@"[^\p{L}]+")]
     private static partial Regex NonLetters();
@@ -138,7 +138,7 @@ public sealed partial class LiveTranscriptBuilder
         int index = -1;
         for (int i = lines.Count - 1; i >= 0; i--)
         {
-            if (lines[i].Speaker == Speaker.Them)
+            if (lines[i].Speaker == Speaker.Interviewer)
             {
                 index = i;
                 break;

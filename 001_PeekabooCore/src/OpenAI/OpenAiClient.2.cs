@@ -343,9 +343,8 @@ public sealed class OpenAiClient
 			// A body that is not JSON falls through to the generic status message.
 			var error = JsonNode.Parse(body)?["error"];
 			message   = error?["message"]?.GetValue<string>();
-			// A non-string code makes GetValue throw InvalidOperationException, which this catch
-			// does not handle.
-			code      = error?["code"]?.GetValue<string>();
+			// A non-string code reads as no code.
+			code      = Text(error, "code");
 		}
 		catch (JsonException) { }
 

@@ -7,8 +7,8 @@ namespace Peekaboo.Core.Realtime;
 public interface IRealtimeSocket : IAsyncDisposable
 {
     Task SendAsync(string json, CancellationToken ct);
-    Task<string> ReceiveAsync(CancellationToken ct);
-    string CloseReason { get; }
+    Task<string?> ReceiveAsync(CancellationToken ct);
+    string? CloseReason { get; }
 }
 
 /// <summary>Opens a socket to a server-relative path, carrying whatever authentication that takes.</summary>

@@ -51,13 +51,13 @@ public sealed class CallSession
     public double LiveSeconds { get; set; }
 
     /// <remarks>
-    /// Sessions saved without a state read as "Setup"; <see cref="SessionRecorder.Begin"/> and
+    /// Sessions saved without a state read as "Ready"; <see cref="SessionRecorder.Begin"/> and
     /// <see cref="SessionRecorder.BeginQuick"/> write <see cref="SessionState.Live"/>.
     /// </remarks>
-    public SessionState State { get; set; } = SessionState.Setup;
+    public SessionState State { get; set; } = SessionState.Ready;
 
     /// <summary>
-    /// Setup counts as active too: only an ended session is not.
+    /// Ready counts as active too: only an ended session is not.
     /// </summary>
     [JsonIgnore]
     public bool IsActive => State != SessionState.Ended;

@@ -10,7 +10,7 @@ namespace Peekaboo.Core.Sessions;
 /// the resume is empty and no documents are attached.</summary>
 public static class SessionContext
 {
-    public static InterviewContext Build(CallSession session, LibraryStore library)
+    public static InterviewContext Build(CallSession session, LibraryStore? library)
     {
         var context = new InterviewContext
         {

@@ -14,7 +14,7 @@ public sealed class AppSettings
     [System.Text.Json.Serialization.JsonIgnore]
     public string ApiKey { get; set; } = "";
 
-    public string ApiKeyProtected { get; set; }
+    public string? ApiKeyProtected { get; set; }
 
     public string ChatModel { get; set; } = ModelCatalog.DefaultChatModel;
     public string TranscriptionModel { get; set; } = ModelCatalog.DefaultTranscriptionModel;
@@ -32,13 +32,13 @@ public sealed class AppSettings
     public string ExtraInstructions { get; set; } = "";
 
     /// <summary>Capture device id; null = system default.</summary>
-    public string LoopbackDeviceId { get; set; }
+    public string? LoopbackDeviceId { get; set; }
 
     /// <summary>Also capture the microphone, so the user's own voice is transcribed.</summary>
     public bool CaptureMicrophone { get; set; }
 
     /// <summary>Microphone device id; null = system default.</summary>
-    public string MicrophoneDeviceId { get; set; }
+    public string? MicrophoneDeviceId { get; set; }
 
     /// <summary>Begin listening the moment the app opens.</summary>
     public bool StartListeningOnLaunch { get; set; }
@@ -80,13 +80,13 @@ public sealed class AppSettings
     public int SpeakingWordsPerMinute { get; set; } = 150;
 
     /// <summary>Window placement. Null until it has been saved.</summary>
-    public WindowPlacement Window { get; set; }
+    public WindowPlacement? Window { get; set; }
 
     [System.Text.Json.Serialization.JsonIgnore]
     public bool HasOwnApiKey => !string.IsNullOrWhiteSpace(ApiKey);
 
     /// <summary>The key to actually use: the one entered in the app, else the environment variable.</summary>
-    public string EffectiveApiKey(System.Func<string, string> env = null)
+    public string EffectiveApiKey(System.Func<string, string?>? env = null)
     {
         if (HasOwnApiKey) return ApiKey.Trim();
         var source = env ?? System.Environment.GetEnvironmentVariable;

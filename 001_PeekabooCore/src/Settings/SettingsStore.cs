@@ -25,7 +25,7 @@ public sealed class SettingsStore
     public static string DefaultPath => System.IO.Path.Combine(
         System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), "Peekaboo", "settings.json");
 
-    public string LastLoadWarning { get; private set; }
+    public string? LastLoadWarning { get; private set; }
 
     /// <summary>Missing or unreadable file -> fresh defaults. A stored key that can't be
     /// decrypted (moved to another machine/user) is dropped and reported, not fatal.</summary>

@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds every project in the build and runs all tests, from a clean checkout.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+# Peekaboo.Core and its tests (net10.0).
+dotnet test tests/Peekaboo.Core.Tests/Peekaboo.Core.Tests.csproj
