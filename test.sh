@@ -5,3 +5,6 @@ cd "$(dirname "$0")"
 
 # Peekaboo.Core and its tests (net10.0).
 dotnet test tests/Peekaboo.Core.Tests/Peekaboo.Core.Tests.csproj
+
+# Peekaboo.Desktop (WPF, net10.0-windows): builds here through EnableWindowsTargeting; runs on Windows only.
+dotnet build 002_Peekaboo/src/Desktop/Peekaboo.Desktop.csproj

@@ -109,8 +109,8 @@ public partial class App : Application
 
     // One HttpClient for the whole desktop app, so requests reuse the HTTPS
     // connection.
-    static readonly HttpClient Http = new() { Timeout = TimeSpan.FromMinutes(2) };
-    static readonly JsonSerializerOptions ReportJson = new() { WriteIndented = true };
+    internal static readonly HttpClient Http = new() { Timeout = TimeSpan.FromMinutes(2) };
+    internal static readonly JsonSerializerOptions ReportJson = new() { WriteIndented = true };
     private Mutex? _instance;
     private EventWaitHandle? _showSignal;
     private MainViewModel? _vm;

@@ -39,9 +39,9 @@ public sealed class JobLinkFiller
         if (details.Company.Length > 0)
             found.Add("company");
         if (details.Role.Length > 0)
-            found.Add(mode == SessionMode.Recording ? "topic" : "role");
+            found.Add(mode == SessionMode.Regular ? "topic" : "role");
         if (details.Description.Length > 0)
-            found.Add(mode == SessionMode.Recording ? "brief" : "job description");
+            found.Add(mode == SessionMode.Regular ? "brief" : "job description");
 
         // Lists read naturally: one item alone, two as "a and b", three as "a, b and c".
         var listed = found.Count switch
@@ -61,7 +61,7 @@ public sealed class JobLinkFiller
         var trimmed = (source ?? "").Trim();
         if (trimmed.Length == 0)
         {
-            return new FillResult(null, mode == SessionMode.Recording
+            return new FillResult(null, mode == SessionMode.Regular
                 ? "Paste a link to a brief or the company's site, or paste the brief's text below."
                 : "Paste a link to the job posting, or paste its text into Job description.");
         }

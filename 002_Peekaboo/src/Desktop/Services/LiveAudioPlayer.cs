@@ -10,12 +10,12 @@ namespace Peekaboo.Desktop.Services;
 /// </summary>
 public sealed class LiveAudioPlayer : ILivePlayer, IDisposable
 {
-    private string outputDeviceId;
+    private string? outputDeviceId;
     private readonly object _gate;
     private NAudio.Wave.WasapiPlayer? _player;
     private BufferedWaveProvider? _buffer;
 
-    public LiveAudioPlayer(string outputDeviceId)
+    public LiveAudioPlayer(string? outputDeviceId)
     {
         this.outputDeviceId = outputDeviceId;
         _gate = new object();

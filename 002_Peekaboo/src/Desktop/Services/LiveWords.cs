@@ -32,7 +32,7 @@ public sealed class LiveWords : IAsyncDisposable
                     Model: "gpt-live-transcribe",
                     Prompt: PromptBuilder.BuildTranscriptionPrompt(interview, session.Transcript),
                     Language: interview.Language,
-                    Noise: "low");
+                    Delay: "low");
             },
             null);
         // Forwarded through a handler that reads Partial each time, so subscribers added after

@@ -1,5 +1,4 @@
 using System.Windows;
-using Peekaboo.Core.Models;
 
 namespace Peekaboo.Desktop.ViewModels;
 

@@ -38,7 +38,7 @@ public sealed partial class HomeViewModel : ObservableObject
         _ui = ui;
         _time = time ?? TimeProvider.System;
         Resumes = new LibraryPageViewModel(library, LibraryKind.Resume, null);
-        Documents = new LibraryPageViewModel(library, LibraryKind.JobPost, null);
+        Documents = new LibraryPageViewModel(library, LibraryKind.Document, null);
         ResumeMaker = new ResumeMakerViewModel(library, live.CreateGenerator, ui);
         Headshots = new HeadshotsViewModel(live.CreateClient,
             () => ModelCatalog.ImageModels(live.Models) is { Count: > 0 } image
@@ -95,7 +95,7 @@ public sealed partial class HomeViewModel : ObservableObject
     }
 
     public string ResumeCount => Count(LibraryKind.Resume);
-    public string DocumentCount => Count(LibraryKind.JobPost);
+    public string DocumentCount => Count(LibraryKind.Document);
 
     private string Count(LibraryKind kind)
     {
@@ -266,11 +266,11 @@ public sealed partial class HomeViewModel : ObservableObject
             ResumeId = last?.ResumeId ?? FirstResumeId(),
             Language = last?.Language ?? _live.Settings.Language,
             Length = last?.Length ?? _live.Settings.AnswerLength,
-        }, _library, create: true, PickFile, _live.CreateGenerator);
+        }, _library, isNew: true, PickFile, _live.CreateGenerator);
     }
 
     [RelayCommand] private void EditSession(SessionRow row) =>
-        Editor = new SessionEditorViewModel(row.Session, _library, create: false, PickFile, _live.CreateGenerator);
+        Editor = new SessionEditorViewModel(row.Session, _library, isNew: false, PickFile, _live.CreateGenerator);
 
     [RelayCommand] private void SaveEditor(string? start)
     {
@@ -322,7 +322,7 @@ public sealed partial class HomeViewModel : ObservableObject
         // Only one call can be live at a time, so a meeting that starts during a call changes
         // nothing.
         if (_live.IsLive) return;
-        var candidate = _all.Where(s => s.State == SessionState.Configured && s.Mode != SessionMode.Mock)
+        var candidate = _all.Where(s => s.State == SessionState.Ready && s.Mode != SessionMode.Mock)
             .OrderByDescending(s => s.CreatedAt).FirstOrDefault();
         if (candidate is not null) Start(candidate);
         else QuickStart();
@@ -362,7 +362,7 @@ public sealed partial class HomeViewModel : ObservableObject
         // Settings decides which one both use.
         var generator = _live.CreateGenerator();
         Detail = new SessionDetailViewModel(session, _library, _sessions, generator, _ui,
-            resume: () => Start(session));
+            start: () => Start(session));
         Page = HomePage.SessionDetail;
     }
 

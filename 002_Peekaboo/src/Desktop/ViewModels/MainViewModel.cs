@@ -474,7 +474,7 @@ public sealed partial class MainViewModel : ObservableObject, IAsyncDisposable
 	private Task AnswerNow()
 	{
 		EnsureSession();
-		return _session.AnswerAsync(null, AnswerKind.AnswerNow);
+		return _session.AnswerAsync(null, AnswerKind.Manual);
 	}
 
 	[RelayCommand(CanExecute = nameof(CanAsk))]
@@ -484,7 +484,7 @@ public sealed partial class MainViewModel : ObservableObject, IAsyncDisposable
 		TypedQuestion = "";
 		IsChatOpen = false;
 		EnsureSession();
-		return _session.AnswerAsync(question, AnswerKind.Asked);
+		return _session.AnswerAsync(question, AnswerKind.Chat);
 	}
 
 	private bool CanAsk() => !string.IsNullOrWhiteSpace(TypedQuestion);
@@ -664,16 +664,16 @@ public sealed partial class MainViewModel : ObservableObject, IAsyncDisposable
 	/// </summary>
 	private void AddChips(TranscriptEntry e)
 	{
-		bool you = e.Speaker == Speaker.Candidate;
+		bool you = e.Speaker == Speaker.You;
 		RemovePartialChips(you);
 		AddChipWords(e.Text, you, partial: false);
 	}
 
 	internal void ShowPartial(Speaker speaker, string text)
 	{
-		RemovePartialChips(speaker == Speaker.Candidate);
+		RemovePartialChips(speaker == Speaker.You);
 		// Empty partial text only clears the preview.
-		if (text.Length > 0) AddChipWords(text, speaker == Speaker.Candidate, partial: true);
+		if (text.Length > 0) AddChipWords(text, speaker == Speaker.You, partial: true);
 	}
 
 	private void RemovePartialChips(bool you)
@@ -731,7 +731,7 @@ public sealed partial class MainViewModel : ObservableObject, IAsyncDisposable
 		AnswerMeta = Meta(turn);
 		AnswerLabel = turn.Kind switch
 		{
-			AnswerKind.Asked => "Chat",
+			AnswerKind.Chat => "Chat",
 			AnswerKind.Screenshot => "Screenshot",
 			_ => "Answer"
 		};

@@ -81,7 +81,7 @@ public sealed partial class ResumeMakerViewModel(
         // A blank link falls back to the description text, so a pasted posting body can also be
         // parsed.
         var text = JobLink.Trim().Length > 0 ? JobLink : JobDescription;
-        var result = await _filler.FillAsync(text, SessionMode.CoverLetter);
+        var result = await _filler.FillAsync(text, SessionMode.Interview);
 
         // IsFilling is cleared before the error check, so the command re-enables on both failure
         // and success paths.
@@ -99,7 +99,7 @@ public sealed partial class ResumeMakerViewModel(
         if (details.Company.Length > 0) Company = details.Company;
         if (details.Role.Length > 0) Role = details.Role;
         if (details.Description.Length > 0) JobDescription = details.Description;
-        Status = JobLinkFiller.Describe(details, SessionMode.CoverLetter);
+        Status = JobLinkFiller.Describe(details, SessionMode.Interview);
     }
 
     /// <summary>Repopulates the resume picker, keeping the current choice.</summary>

@@ -53,7 +53,7 @@ public sealed partial class SessionDetailViewModel : ObservableObject
         Refresh();
         // A session with no transcript opens on the overview, since the transcript tab would be
         // empty.
-        Tab = session.Transcript.Count == 0 ? DetailTab.Overview : DetailTab.Transcript;
+        Tab = session.Transcript.Count == 0 ? DetailTab.Details : DetailTab.Transcript;
     }
 
     public CallSession Session { get; }

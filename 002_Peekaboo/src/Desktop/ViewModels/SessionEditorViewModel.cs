@@ -45,14 +45,14 @@ public sealed partial class SessionEditorViewModel : ObservableObject
 
     public bool IsNew { get; }
     public string Heading => IsNew ? "Create session" : "Edit session";
-    public string CompanyLabel => Mode != SessionMode.Sales ? "Company" : "Who is the call with?";
-    public string RoleLabel => Mode != SessionMode.Sales ? "Role" : "What is it about?";
-    public string RolePlaceholder => Mode != SessionMode.Sales ? "Software Developer" : "Q3 renewal, discovery call…";
-    public string BriefLabel => Mode != SessionMode.Sales ? "Job description" : "Call brief";
+    public string CompanyLabel => Mode != SessionMode.Regular ? "Company" : "Who is the call with?";
+    public string RoleLabel => Mode != SessionMode.Regular ? "Role" : "What is it about?";
+    public string RolePlaceholder => Mode != SessionMode.Regular ? "Software Developer" : "Q3 renewal, discovery call…";
+    public string BriefLabel => Mode != SessionMode.Regular ? "Job description" : "Call brief";
     public bool IsMock => Mode == SessionMode.Mock;
-    public string LinkLabel => Mode != SessionMode.Sales ? "Job posting" : "Brief or company page";
+    public string LinkLabel => Mode != SessionMode.Regular ? "Job posting" : "Brief or company page";
 
-    public string LinkPlaceholder => Mode != SessionMode.Sales
+    public string LinkPlaceholder => Mode != SessionMode.Regular
         ? "Paste or drop a link to the job posting"
         : "Paste or drop a link to a brief or the company's site";
 
@@ -91,7 +91,7 @@ public sealed partial class SessionEditorViewModel : ObservableObject
         var link = JobLink.Trim().Length > 0 ? JobLink : JobDescription;
         IsFilling = true;
         Error = null;
-        FillStatus = Mode == SessionMode.Sales ? "Reading the brief…" : "Reading the posting…";
+        FillStatus = Mode == SessionMode.Regular ? "Reading the brief…" : "Reading the posting…";
         var result = await _filler.FillAsync(link, Mode);
         // Cleared before the result is checked, so the command is re-enabled on both the error and
         // success paths.

@@ -65,10 +65,10 @@ public sealed class SessionRow(CallSession session, TimeProvider time)
     /// <summary>What the row's primary action will do.</summary>
     public string ActionLabel => Session.State switch
     {
-        SessionState.Ready when Session.Mode == SessionMode.PracticeExam => "Start practice",
+        SessionState.Ready when Session.Mode == SessionMode.Mock => "Start practice",
         SessionState.Ready => "Start session",
         SessionState.Live => "Join session",
-        _ when Session.Mode == SessionMode.PracticeExam => "View scorecard",
+        _ when Session.Mode == SessionMode.Mock => "View scorecard",
         _ => "View transcript",
     };
 

@@ -35,9 +35,9 @@ public sealed partial class SettingsViewModel : ObservableObject
 
     public static IReadOnlyList<Choice<AnswerLength>> Lengths { get; } =
     [
-        new(AnswerLength.Short, "Short: two or three sentences"),
-        new(AnswerLength.Medium, "Medium: about a minute to say"),
-        new(AnswerLength.Detailed, "Detailed: up to two minutes"),
+        new(Peekaboo.Core.Interview.AnswerLength.Short, "Short: two or three sentences"),
+        new(Peekaboo.Core.Interview.AnswerLength.Medium, "Medium: about a minute to say"),
+        new(Peekaboo.Core.Interview.AnswerLength.Detailed, "Detailed: up to two minutes"),
     ];
 
     public static IReadOnlyList<Choice<int>> Paces { get; } =
