@@ -26,8 +26,11 @@ public static class AppInstaller
         // an update (which keeps it where it was), has nothing to install; nor has a smoke run,
         // whose report the relaunched copy would not write. With another copy running, the exe
         // can't be replaced: startup goes on and the single-instance check brings that copy forward.
+        // A build that runs from Peekaboo.dll beside the exe (dotnet run, not a single-file publish)
+        // can't be installed by copying the exe alone: it runs where it is.
         if (options.Portable || options.AfterUpdatePid is not null || options.SmokeReportPath is not null
-            || InFolder(processPath, layout.Folder) || anotherCopyRunning())
+            || InFolder(processPath, layout.Folder) || File.Exists(Path.ChangeExtension(processPath, ".dll"))
+            || anotherCopyRunning())
             return false;
 
         try
