@@ -1,11 +1,14 @@
 // Test stand-ins for the outside hosts Core talks to: the OpenAI HTTP API (a scripted
-// HttpMessageHandler), the speech-to-text service and the answer model (scripted fakes of
-// ISpeechTranscriber / IAnswerGenerator). Nothing here reaches the network.
+// HttpMessageHandler), the realtime WebSocket service (a scripted IRealtimeConnector/IRealtimeSocket),
+// the speech-to-text service and the answer model (scripted fakes of ISpeechTranscriber /
+// IAnswerGenerator). Nothing here reaches the network.
 using System.Net;
 using System.Runtime.CompilerServices;
+using System.Threading.Channels;
 using Peekaboo.Core.Audio;
 using Peekaboo.Core.Interview;
 using Peekaboo.Core.OpenAI;
+using Peekaboo.Core.Realtime;
 
 namespace Peekaboo.Core.Tests;
 
@@ -48,6 +51,36 @@ sealed class FakeGenerator(params string[] tokens) : IAnswerGenerator
 sealed class FakeTranscriber(string text) : ISpeechTranscriber
 {
     public Task<string> TranscribeAsync(SpeechSegment segment, string prompt, CancellationToken ct) => Task.FromResult(text);
+}
+
+/// <summary>
+/// Stand-in for the realtime service: answers each message sent with the replies the script gives for it,
+/// and keeps what was sent and the path connected to.
+/// </summary>
+sealed class ScriptedService(Func<string, string[]> reply) : IRealtimeConnector, IRealtimeSocket
+{
+    private readonly Channel<string> _replies = Channel.CreateUnbounded<string>();
+
+    public List<string> Sent { get; } = new();
+    public string? Path { get; private set; }
+    public string? CloseReason => null;
+
+    public Task<IRealtimeSocket> ConnectAsync(string path, CancellationToken ct)
+    {
+        Path = path;
+        return Task.FromResult<IRealtimeSocket>(this);
+    }
+
+    public Task SendAsync(string json, CancellationToken ct)
+    {
+        Sent.Add(json);
+        foreach (string r in reply(json)) _replies.Writer.TryWrite(r);
+        return Task.CompletedTask;
+    }
+
+    public async Task<string?> ReceiveAsync(CancellationToken ct) => await _replies.Reader.ReadAsync(ct);
+
+    public ValueTask DisposeAsync() => ValueTask.CompletedTask;
 }
 
 static class Temp

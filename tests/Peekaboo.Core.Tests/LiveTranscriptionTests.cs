@@ -1,4 +1,3 @@
-using System.Threading.Channels;
 using Peekaboo.Core.Audio;
 using Peekaboo.Core.Interview;
 using Peekaboo.Core.Realtime;
@@ -13,7 +12,7 @@ public sealed class LiveTranscriptionTests
     [Fact]
     public async Task Streamed_words_are_shown_as_heard_and_become_the_segment_text()
     {
-        var service = new ScriptedService("""{"type":"session.started","session":{"id":"s1"}}""",
+        var service = Script("""{"type":"session.started","session":{"id":"s1"}}""",
             """{"type":"session.input_transcript.delta","delta":"Tell me","start_ms":0,"end_ms":400}""",
             """{"type":"session.input_transcript.delta","delta":" about yourself","start_ms":400,"end_ms":900}""");
         var file = new FakeTranscriber("from the file");
@@ -32,7 +31,7 @@ public sealed class LiveTranscriptionTests
     [Fact]
     public async Task A_refusing_service_leaves_the_file_transcriber_to_answer()
     {
-        var service = new ScriptedService("""{"type":"error","error":{"message":"no such model"}}""");
+        var service = Script("""{"type":"error","error":{"message":"no such model"}}""");
         var file = new FakeTranscriber("from the file");
         await using var live = new LiveTranscription(service, file, () => new LiveTranscriptionSettings("gpt-live-transcribe"));
 
@@ -56,30 +55,13 @@ public sealed class LiveTranscriptionTests
     }
 
     /// <summary>
-    /// Stands in for the realtime transcription service: answers the session start with the first scripted
-    /// reply, then each audio packet with the next one.
+    /// The realtime transcription service's script: the session start is answered with the first reply,
+    /// then each audio packet with the next one.
     /// </summary>
-    private sealed class ScriptedService(string onStart, params string[] onAudio)
-        : IRealtimeConnector, IRealtimeSocket
+    private static ScriptedService Script(string onStart, params string[] onAudio)
     {
-        private readonly Channel<string> _replies = Channel.CreateUnbounded<string>();
-        private int _packets;
-
-        public List<string> Sent { get; } = new();
-        public string? CloseReason => null;
-
-        public Task<IRealtimeSocket> ConnectAsync(string path, CancellationToken ct) => Task.FromResult<IRealtimeSocket>(this);
-
-        public Task SendAsync(string json, CancellationToken ct)
-        {
-            Sent.Add(json);
-            if (json.Contains("\"session.start\"")) _replies.Writer.TryWrite(onStart);
-            else if (_packets < onAudio.Length) _replies.Writer.TryWrite(onAudio[_packets++]);
-            return Task.CompletedTask;
-        }
-
-        public async Task<string?> ReceiveAsync(CancellationToken ct) => await _replies.Reader.ReadAsync(ct);
-
-        public ValueTask DisposeAsync() => ValueTask.CompletedTask;
+        int packets = 0;
+        return new ScriptedService(json => json.Contains("\"session.start\"") ? [onStart]
+            : packets < onAudio.Length ? [onAudio[packets++]] : []);
     }
 }
