@@ -8,3 +8,13 @@ dotnet test tests/Peekaboo.Core.Tests/Peekaboo.Core.Tests.csproj
 
 # Peekaboo.Desktop (WPF, net10.0-windows): builds here through EnableWindowsTargeting; runs on Windows only.
 dotnet build 002_Peekaboo/src/Desktop/Peekaboo.Desktop.csproj
+
+# The WinForms program (net48) and its tests, run under Mono and Xvfb with a fresh HOME (the library
+# lives under ~/.local/share). MONO_IOMAP=all lets the program's backslash paths stand.
+dotnet build 002_Peekaboo/Peekaboo.csproj
+dotnet build tests/Peekaboo.Classic.Tests/Peekaboo.Classic.Tests.csproj
+runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+home=$(mktemp -d)
+HOME=$home LANG=C.UTF-8 MONO_IOMAP=all xvfb-run -a mono "$runner" \
+    tests/Peekaboo.Classic.Tests/bin/Debug/net48/Peekaboo.Classic.Tests.dll
+rm -rf "$home"

@@ -419,7 +419,11 @@ namespace Peekaboo
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
 
-            pictureCropped.BackgroundImage.Save(dir + fileNameWithExt);
+            // Saved through a stream so the backslash path goes through the same file layer as the
+            // rest (under Mono a file name passed to the native encoder is taken literally). PNG is
+            // what Save(name) wrote for this in-memory bitmap.
+            using (FileStream cropFile = new FileStream(dir + fileNameWithExt, FileMode.Create))
+                pictureCropped.BackgroundImage.Save(cropFile, System.Drawing.Imaging.ImageFormat.Png);
 
             _curPerson.AddPhoto(dir + fileNameWithExt);
             UpdatePhotos();

@@ -158,7 +158,7 @@ namespace Peekaboo
             else
                 labelArchived.Hide();
         }
-        string TimeToString(long value)
+        internal static string TimeToString(long value)
         {
             // Zero shows as "-" rather than "0".
             if (value == 0)

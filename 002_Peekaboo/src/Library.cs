@@ -694,6 +694,7 @@ namespace Peekaboo
                 if (_Library._people.Count > 0) {
                     _Library.selectedPerson = _Library._people[0];
                 }
+                _Library._cacheStale = true;
             }   // If directory exists
         }   // LoadLibrary
 

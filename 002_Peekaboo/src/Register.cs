@@ -63,23 +63,31 @@ namespace Peekaboo
 
 		public static string GetComputerGUID()
 		{
-			// Only the first result is used. It returns null when the query finds nothing.
-			ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UUID FROM Win32_ComputerSystemProduct");
-
-			ManagementObjectCollection coll = searcher.Get();
-			foreach (ManagementObject obj in coll)
+			// Only the first result is used. It returns null when the query finds nothing or fails
+			// (Mono has no WMI and throws).
+			try
 			{
-				string strtpx = obj["UUID"].ToString();
-				return strtpx;
+				ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UUID FROM Win32_ComputerSystemProduct");
+
+				ManagementObjectCollection coll = searcher.Get();
+				foreach (ManagementObject obj in coll)
+				{
+					string strtpx = obj["UUID"].ToString();
+					return strtpx;
+				}
+			}
+			catch (System.Exception)
+			{
 			}
 			return null;
 		}
 
 		static string GetRegisterFromPC()
 		{
+			// No readable machine id gives no code at all, never a fixed text a user could type.
 			string guid = GetComputerGUID();
-			if(guid == null)
-				return "_ERROR_";
+			if(guid == null || guid.Length < 20)
+				return null;
 			else
 				return MungeGUID(guid);
 		}
@@ -172,7 +180,7 @@ namespace Peekaboo
 					return node.InnerText;
 				}
 			}
-			// Empty never equals the PC key, which is 20 characters or an error text.
+			// Empty never equals the PC key, which is 20 characters or null.
 			return "";
 		}
 
@@ -217,13 +225,13 @@ namespace Peekaboo
 		{
 			string userRegister = Register.GetRegisterFromUser();
 			string pcRegister = GetRegisterFromPC();
-			return userRegister == pcRegister;
+			return pcRegister != null && userRegister == pcRegister;
 		}
 
 		public static bool TestRegistration(string regID)
 		{
 			string pcRegister = GetRegisterFromPC();
-			return regID == pcRegister;
+			return pcRegister != null && regID == pcRegister;
 		}
 	}
 }
