@@ -52,7 +52,7 @@ namespace Peekaboo {
             this.labelFirst.ForeColor = System.Drawing.Color.Black;
             this.labelFirst.Location = new System.Drawing.Point(1, 1);
             this.labelFirst.Name = "labelFirst";
-            this.labelFirst.Size = new System.Drawing.Size(80, 12);
+            this.labelFirst.Size = new System.Drawing.Size(80, 13);
             this.labelFirst.TabIndex = 81;
             this.labelFirst.Text = "First Name";
             this.labelFirst.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
