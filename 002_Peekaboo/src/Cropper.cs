@@ -499,7 +499,7 @@ namespace Peekaboo
             PictureBox pic = (PictureBox)sender;
             int photoNum = int.Parse((string)pic.Tag);
             // The index comes from the box's Tag ("0" to "8"), not from its place in pictureList.
-            if (_curPerson == null || photoNum > _curPerson.NumPhotos())
+            if (_curPerson == null || photoNum >= _curPerson.NumPhotos())
                 return;
 
             var confDialog = new ConfirmPhotoDelete();

@@ -51,18 +51,43 @@ namespace Peekaboo.Classic.Tests
         }
 
         [Fact]
+        public void ClosingTheNameDialogWithItsCloseBoxAddsNobody()
+        {
+            TestLibrary.Fresh();
+            ViewLibrary window = new ViewLibrary();
+
+            // Closes GetName as its close box does (no button pressed), and any editor that opens.
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form is GetName)
+                        ((GetName)form).textFirstName.Text = "Ann";
+                    if (form is GetName || form is EditPerson)
+                        form.Close();
+                }
+            };
+            answer.Start();
+            Click(window, "butNew_Click", null, EventArgs.Empty);
+            answer.Stop();
+
+            Assert.Equal(0, Library.LibrarySize());
+        }
+
+        [Fact]
         public void CroppedPhotoIsScaledAndAddedToThePerson()
         {
             TestLibrary.Fresh();
             Person ann = Library.AddPerson("Ann", "Lee");
-            // 200x300, red on the left, blue on the right.
+            // 200x300, blue on the left, red on the right.
             string source = Path.Combine(Path.GetTempPath(), "peekaboo-crop-test.jpg");
             using (Bitmap bmp = new Bitmap(200, 300))
             {
                 using (Graphics g = Graphics.FromImage(bmp))
                 {
                     g.Clear(Color.Blue);
-                    g.FillRectangle(Brushes.Red, 0, 0, 100, 300);
+                    g.FillRectangle(Brushes.Red, 100, 0, 100, 300);
                 }
                 bmp.Save(source, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
@@ -70,10 +95,11 @@ namespace Peekaboo.Classic.Tests
             Cropper cropper = new Cropper();
             cropper.SetPerson(ann);
             cropper.SetImage(source, ImageSourceType.FILE);
-            // A drag over the red half of the shown image (it sits 92 pixels in from the left).
-            Click(cropper, "picture_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 95, 10, 0));
-            Click(cropper, "picture_Move", null, new MouseEventArgs(MouseButtons.Left, 0, 180, 200, 0));
-            Click(cropper, "picture_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 180, 200, 0));
+            // A drag over the red half of the shown image (shown 396 wide from 92 pixels in, so the
+            // red half starts at 290); a crop taken from the wrong place would come out blue.
+            Click(cropper, "picture_MouseDown", null, new MouseEventArgs(MouseButtons.Left, 1, 300, 10, 0));
+            Click(cropper, "picture_Move", null, new MouseEventArgs(MouseButtons.Left, 0, 385, 200, 0));
+            Click(cropper, "picture_MouseUp", null, new MouseEventArgs(MouseButtons.Left, 1, 385, 200, 0));
             Click(cropper, "rolloverAccept_Click", null, EventArgs.Empty);
 
             TestLibrary.Reload();

@@ -57,6 +57,7 @@ public static class MockLauncher
         IPracticeRoom current;
         Func<ValueTask> dispose;
         PracticeWindow window;
+        var closed = false;
         if (model is null)
         {
             var turns = TurnRoom();
@@ -76,6 +77,8 @@ public static class MockLauncher
             // there. Queued, so the live room's Start has returned before it is disposed.
             live.Unavailable += message => ui(async () =>
             {
+                // Closed meanwhile: the practice is over, no second room starts behind it.
+                if (closed) return;
                 var turns = TurnRoom();
                 (current, dispose) = (turns, turns.DisposeAsync);
                 window.DataContext = turns;
@@ -91,6 +94,7 @@ public static class MockLauncher
         // the devices.
         window.Closed += async (_, _) =>
         {
+            closed = true;
             try
             {
                 await current.EndAsync();
