@@ -29,6 +29,24 @@ public sealed class LiveTranscriptionTests
     }
 
     [Fact]
+    public async Task Late_words_go_to_the_segment_whose_audio_they_start_in()
+    {
+        // Two half-second segments: the first one's audio is 0-500 ms of the stream, the second's 500-1000 ms.
+        // Each segment goes out as two packets; words arriving with the second one's packets, at 300 ms, still
+        // belong to the first.
+        var service = Script("""{"type":"session.started"}""", "", "",
+            """{"type":"session.input_transcript.delta","delta":"Why Acme","start_ms":300}""",
+            """{"type":"session.input_transcript.delta","delta":"Go","start_ms":600}""");
+        await using var live = new LiveTranscription(service, new FakeTranscriber("from the file"), () => new LiveTranscriptionSettings("gpt-live-transcribe"));
+        ISpeechObserver observer = live.ObserverFor(Speaker.Interviewer, Rate)!;
+
+        SpeechSegment first = Speak(observer), second = Speak(observer);
+
+        Assert.Equal("Why Acme", await live.TranscribeAsync(first, "", CancellationToken.None));
+        Assert.Equal("Go", await live.TranscribeAsync(second, "", CancellationToken.None));
+    }
+
+    [Fact]
     public async Task A_refusing_service_leaves_the_file_transcriber_to_answer()
     {
         var service = Script("""{"type":"error","error":{"message":"no such model"}}""");
@@ -56,12 +74,12 @@ public sealed class LiveTranscriptionTests
 
     /// <summary>
     /// The realtime transcription service's script: the session start is answered with the first reply,
-    /// then each audio packet with the next one.
+    /// then each audio packet with the next one ("" for none).
     /// </summary>
     private static ScriptedService Script(string onStart, params string[] onAudio)
     {
         int packets = 0;
         return new ScriptedService(json => json.Contains("\"session.start\"") ? [onStart]
-            : packets < onAudio.Length ? [onAudio[packets++]] : []);
+            : packets < onAudio.Length && onAudio[packets++] is { Length: > 0 } reply ? [reply] : []);
     }
 }

@@ -15,7 +15,7 @@ public sealed class WebPageReaderTests : IDisposable
         <script type="application/ld+json">{"@context":"https://schema.org","@graph":[{"@type":"WebSite","name":"Jobs"},
           {"@type":"JobPosting","title":"Backend Engineer","hiringOrganization":{"@type":"Organization","name":"Acme"},
            "jobLocation":[{"@type":"Place","address":{"addressLocality":"Berlin","addressCountry":"DE"}}],
-           "description":"&lt;p&gt;Build &lt;b&gt;APIs&lt;/b&gt;.&lt;/p&gt;"}]}</script></head>
+           "description":"&lt;p&gt;Build &lt;b class=&quot;x&quot;&gt;APIs&lt;/b&gt;.&lt;/p&gt;"}]}</script></head>
         <body><nav>Home Jobs</nav><h1>Backend Engineer</h1><p>Build APIs.</p></body></html>
         """;
 

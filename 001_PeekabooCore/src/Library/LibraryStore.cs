@@ -49,7 +49,8 @@ public sealed class LibraryStore
         {
             // The damaged file is kept beside it, so the next save does not lose what it held.
             LoadWarning = $"The library file was unreadable and has been reset ({ex.Message}).";
-            try { File.Copy(path, path + ".corrupt", overwrite: true); } catch (IOException) { }
+            try { File.Copy(path, path + ".corrupt", overwrite: true); }
+            catch (Exception copy) when (copy is IOException or UnauthorizedAccessException) { }
         }
     }
 

@@ -59,6 +59,8 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
     {
         if (_refused) return null;
         var listener = new Listener(this, speaker, sampleRate);
+        // Started before it is listed, so a StopAsync that finds it also waits for its session.
+        listener.Run = RunAsync(listener, _settings());
         Listener? old;
         lock (_gate)
         {
@@ -66,7 +68,6 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
             _listeners[speaker] = listener;
         }
         if (old != null) _ = old.StopAsync();
-        listener.Run = RunAsync(listener, _settings());
         return listener;
     }
 
@@ -76,7 +77,7 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
         lock (_gate) _heard.Remove(segment, out heard);
         if (heard != null)
         {
-            DateTimeOffset closed = _time.GetUtcNow();
+            DateTimeOffset closed = heard.ClosedAt;
             while (true)
             {
                 DateTimeOffset now = _time.GetUtcNow();
@@ -111,7 +112,8 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
     {
         var transcription = new JsonObject { ["delay"] = settings.Delay };
         if (!string.IsNullOrWhiteSpace(settings.Prompt)) transcription["prompt"] = settings.Prompt;
-        if (settings.Language is { Length: > 0 } language && language != "auto") transcription["language"] = language;
+        if (!string.IsNullOrWhiteSpace(settings.Language) && !settings.Language.Equals("auto", StringComparison.OrdinalIgnoreCase))
+            transcription["language"] = settings.Language.Trim();
         var session = new JsonObject
         {
             ["type"] = "transcription",
@@ -165,10 +167,11 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
         }
         catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested) { cause = null; }
         catch (Exception e) { cause = e.Message; }
+        // Latched before Gone, so a segment that gives up on this listener already finds IsAvailable false.
+        if (cause != null && !c.Ready) _refused = true;
         listener.Gone = true;
         c.Cancel();
         if (cause == null) return;
-        if (!c.Ready) _refused = true;
         Diagnostic?.Invoke((c.Ready ? "live transcription ended: " : "live transcription refused: ") + cause);
     }
 
@@ -180,6 +183,7 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
 
         public Listener Listener { get; } = listener;
         public long BeginMs { get; } = beginMs;
+        public DateTimeOffset ClosedAt { get; set; }
 
         public string Add(string delta, DateTimeOffset at)
         {
@@ -246,7 +250,11 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
             }
             if (open == null) return;
             if (segment != null)
+            {
+                // The waits count from here, not from when the transcription queue reaches the segment.
+                open.ClosedAt = _owner._time.GetUtcNow();
                 lock (_owner._gate) _owner._heard[segment] = open;
+            }
             // A dropped segment (a click, a cough) takes its preview with it.
             else _owner.Partial?.Invoke(_speaker, "");
         }
@@ -257,7 +265,10 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
             Utterance? target;
             lock (_recent)
                 target = startMs is { } at ? _recent.LastOrDefault(u => u.BeginMs <= at) : _recent.LastOrDefault();
-            if (target != null) _owner.Partial?.Invoke(_speaker, target.Add(delta, _owner._time.GetUtcNow()));
+            if (target == null) return;
+            // Added before Partial is read: ?.Invoke would skip the Add with no one listening.
+            string text = target.Add(delta, _owner._time.GetUtcNow());
+            _owner.Partial?.Invoke(_speaker, text);
         }
 
         public async Task StopAsync()
