@@ -7,7 +7,9 @@ cd "$(dirname "$0")"
 dotnet test tests/Peekaboo.Core.Tests/Peekaboo.Core.Tests.csproj
 
 # Peekaboo.Desktop (WPF, net10.0-windows): builds here through EnableWindowsTargeting; runs on Windows only.
+# Its tests (net10.0) compile the Desktop's WPF-free view models and services and run them here.
 dotnet build 002_Peekaboo/src/Desktop/Peekaboo.Desktop.csproj
+dotnet test tests/Peekaboo.Desktop.Tests/Peekaboo.Desktop.Tests.csproj
 
 # The WinForms program (net48) and its tests, run under Mono and Xvfb with a fresh HOME (the library
 # lives under ~/.local/share). MONO_IOMAP=all lets the program's backslash paths stand.
