@@ -41,6 +41,11 @@ public sealed class SessionTests
         var closed = Assert.Single(store.LoadAll());
         Assert.Equal((SessionState.Ended, saved.Transcript[0].At), (closed.State, closed.EndedAt));
         Assert.Equal(0, store.CloseInterrupted());
+
+        recorder.End("fallback");
+        var quick = recorder.BeginQuick("English", AnswerLength.Short);
+        recorder.Save("fallback");
+        Assert.Equal((0, 0), (quick.Transcript.Count, quick.Answers.Count));
     }
 
     [Fact]

@@ -47,7 +47,8 @@ public sealed class WebPageReaderTests : IDisposable
         {
             HttpListenerContext context;
             try { context = await _server.GetContextAsync(); } catch { return; }
-            string? page = context.Request.Url!.AbsolutePath switch { "/job" => Posting, "/plain" => Plain, _ => null };
+            string? page = context.Request.Url!.AbsolutePath switch { "/job" => Posting, "/plain" => Plain,
+                "/one-place" => Posting.Replace("[{\"@type\":\"Place\"", "{\"@type\":\"Place\"").Replace("}}],", "}},"), _ => null };
             context.Response.StatusCode = page == null ? 404 : 200;
             context.Response.ContentType = "text/html; charset=utf-8";
             byte[] body = Encoding.UTF8.GetBytes(page ?? "not here");
@@ -68,6 +69,7 @@ public sealed class WebPageReaderTests : IDisposable
         Assert.Equal("Backend Engineer & Mentor | Acme", page.Title);
         Assert.Equal(new JobPostingData("Backend Engineer", "Acme", "Berlin, DE", "Build APIs."), page.Job);
         Assert.Equal("Backend Engineer Build APIs.", page.Text);
+        Assert.Equal("Berlin, DE", (await Read("one-place")).Job!.Location);
     }
 
     [Fact]

@@ -103,6 +103,9 @@ public sealed class SessionRecorder
         };
 
         Context = SessionContext.Build(session, _library);
+        // A quick session starts empty: nothing of the last call carries over.
+        _engine.Restore([], []);
+        _models.Clear();
 
         session.State = SessionState.Live;
         session.StartedAt = _time.GetUtcNow();
