@@ -80,6 +80,20 @@ public sealed class SessionPageTests
         Assert.Equal(("What did they ask?", "They asked about pricing."), (chat.Question, chat.Answer));
     }
 
+    [Fact]
+    public void Session_detail_labels_facts_as_the_editor_does_for_each_mode()
+    {
+        string Labels(SessionMode mode)
+        {
+            var session = new CallSession { Mode = mode, Company = "Acme", Role = "Renewal", JobDescription = "Notes." };
+            var detail = new SessionDetailViewModel(session, Library, new SessionStore(_folder), new FakeGenerator(), a => a(), () => { });
+            return string.Join("/", detail.Facts.Where(f => f.Value is "Acme" or "Renewal" or "Notes.").Select(f => f.Label));
+        }
+
+        Assert.Equal("Company/Role/Job description", Labels(SessionMode.Interview));
+        Assert.Equal("With/About/Brief", Labels(SessionMode.Regular));
+    }
+
     private static CallSession Transcribed() => new()
     {
         Company = "Acme",

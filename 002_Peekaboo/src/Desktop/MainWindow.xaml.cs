@@ -198,7 +198,16 @@ public partial class MainWindow : Window
 
     private void OnQuit(object sender, RoutedEventArgs e) => QuitRequested?.Invoke();
 
-    private void OnOpenUpdate(object sender, RoutedEventArgs e)
+    private void OnSaveTranscript(object sender, RoutedEventArgs e)
+    {
+        try { _vm.Status = "Transcript saved to " + _vm.SaveSession(); }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            _vm.ShowError("Couldn't save the transcript: " + ex.Message);
+        }
+    }
+
+        private void OnOpenUpdate(object sender, RoutedEventArgs e)
     {
         if (_vm.UpdateUrl is { } url) SessionExport.OpenHttps(url);
     }

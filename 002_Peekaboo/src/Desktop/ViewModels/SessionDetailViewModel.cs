@@ -243,8 +243,8 @@ public sealed partial class SessionDetailViewModel : ObservableObject
         Facts.Clear();
         var resume = _library.Find(Session.ResumeId);
 
-        Add(Session.Mode == SessionMode.Interview ? "With" : "Company", Session.Company);
-        Add(Session.Mode == SessionMode.Interview ? "About" : "Role", Session.Role);
+        Add(Session.Mode == SessionMode.Regular ? "With" : "Company", Session.Company);
+        Add(Session.Mode == SessionMode.Regular ? "About" : "Role", Session.Role);
         Add("Mode", Session.Mode.ToString());
         Add("Created", Session.CreatedAt.ToLocalTime().ToString("f"));
         Add("Started", Session.StartedAt?.ToLocalTime().ToString("f"));
@@ -263,7 +263,7 @@ public sealed partial class SessionDetailViewModel : ObservableObject
         Add("Keep transcript", Session.SaveTranscript ? "Yes" : "No");
         // Long text is cut to 280 characters, so a job description of 1,000 characters shows its
         // first 280 followed by an ellipsis.
-        Add(Session.Mode == SessionMode.Interview ? "Brief" : "Job description",
+        Add(Session.Mode == SessionMode.Regular ? "Brief" : "Job description",
             Session.JobDescription.Length > 280 ? Session.JobDescription[..280] + "…" : Session.JobDescription);
         Add("Instructions", Session.ExtraInstructions);
 
