@@ -128,6 +128,7 @@ namespace Peekaboo
                     catch (Exception)
                     {
                         this.NextImage();
+                        return;
                     }
                     break;
                 case ImageSourceType.FILE:

@@ -51,8 +51,8 @@ namespace Peekaboo
 
         private void rolloverButton1_Click(object sender, EventArgs e)
         {
-            // If there is more than Options.MaxContacts in database, force the user to register
-            if (!Library.IsRegistered && Library.LibrarySize() > Options.MaxContacts)
+            // If the database already holds Options.MaxContacts people, force the user to register
+            if (!Library.IsRegistered && Library.LibrarySize() >= Options.MaxContacts)
             {
                 RegisterWarning rw = new RegisterWarning();
                 rw.StartPosition = FormStartPosition.CenterParent;

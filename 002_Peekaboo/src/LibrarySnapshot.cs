@@ -31,11 +31,10 @@ namespace Peekaboo
       List<Snapshot> snapshots;
 
       /// <summary>
-      /// These start at -1 and Load and AddSnapshot add onto them, so a sum over snapshots
-      /// totalling 100 reads 99.
+      /// Sums over the snapshots loaded and added; Load and AddSnapshot add onto them.
       /// </summary>
-      long totalDuration = -1;
-      int totalTrials = -1;
+      long totalDuration = 0;
+      int totalTrials = 0;
 
       #endregion Fields
 

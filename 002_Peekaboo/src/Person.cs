@@ -739,18 +739,17 @@ namespace Peekaboo
             foreach (Relationship rel in Relationships())
             {
                 addIt = true;
-                // The duplicate and missing-link tests run only inside this loop, so the first
-                // relationship is always kept even when its target is null.
+                // A relationship whose person is gone is dropped, and so is a repeat of one kept.
+                if(rel.To == null)
+                {
+                    missRels.Add(rel);
+                    addIt = false;
+                }
                 foreach (Relationship rel2 in okRels)
                 {
                     if(rel.Type == rel2.Type && rel.To == rel2.To)
                     {
                         dupRels.Add(rel);
-                        addIt = false;
-                    }
-                    if(rel.To == null)
-                    {
-                        missRels.Add(rel);
                         addIt = false;
                     }
                 }
@@ -1027,6 +1026,8 @@ namespace Peekaboo
             // leaves the folder in place.
             if (oldDir.ToLower() != newDir.ToLower())
             {
+                // The folder for a new initial exists only once someone with it has been saved.
+                Directory.CreateDirectory(newDir.Remove(newDir.LastIndexOf('\\', newDir.Length - 2)));
                 Directory.Move(oldDir, newDir);
             }
             Save();

@@ -40,7 +40,9 @@ namespace Peekaboo
             cropper.StartPosition = FormStartPosition.CenterParent;
             cropper.SetPerson(_person);
             cropper.SetImageQueue(_photoURLs, ImageSourceType.WEB);
-            cropper.ShowDialog();
+            // A queue whose pictures all failed has already closed (and so disposed) the cropper.
+            if (!cropper.IsDisposed)
+                cropper.ShowDialog();
         }
     }
 }

@@ -50,7 +50,7 @@ namespace Peekaboo
             this.labelCreationDate.Name = "labelCreationDate";
             this.labelCreationDate.Size = new System.Drawing.Size(442, 101);
             this.labelCreationDate.TabIndex = 13;
-            this.labelCreationDate.Text = "You are using the demonstration version of Peekaboo.\r\n\r\nTo add more than 20 people you must register.";
+            this.labelCreationDate.Text = "You are using the demonstration version of Peekaboo.\r\n\r\nTo add more than 50 people you must register.";
             this.labelCreationDate.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // butRegister

@@ -635,9 +635,8 @@ namespace Peekaboo
 		}
 		private void butNew_Click(object sender, System.EventArgs e)
 		{
-			// The limit uses ">", so adding stays allowed while the library is at MaxContacts.
-			// With MaxContacts 50, the add that would make a 52nd person is the first one blocked.
-			if (!Library.IsRegistered && Library.LibrarySize() > Options.MaxContacts)
+			// An unregistered library holds at most MaxContacts people, as many as LoadLibrary loads.
+			if (!Library.IsRegistered && Library.LibrarySize() >= Options.MaxContacts)
 			{
 				RegisterWarning registerWarning = new RegisterWarning();
 				registerWarning.StartPosition = FormStartPosition.CenterParent;

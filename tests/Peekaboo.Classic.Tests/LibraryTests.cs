@@ -1,6 +1,10 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Peekaboo;
 using Xunit;
 
@@ -62,6 +66,67 @@ namespace Peekaboo.Classic.Tests
             Library.AddTestFilter("team");
             ArrayList team = Library.SelectPeople(PerfType.NAME, DisplayType.FILTERED);
             Assert.Equal(new[] { untested, fast }, team.Cast<Person>());
+        }
+
+        [Fact]
+        public void RenameToANewInitialKeepsThePersonAndTheirPhotos()
+        {
+            TestLibrary.Fresh();
+            Person carol = Library.AddPerson("Carol", "Day");
+            string photo = Path.Combine(Path.GetTempPath(), "peekaboo-rename.jpg");
+            using (Bitmap bmp = new Bitmap(60, 80))
+                bmp.Save(photo, ImageFormat.Jpeg);
+            carol.AddPhoto(photo);
+
+            // Nobody's initial is K yet, so the library has no K folder.
+            Library.SetSelected(carol);
+            Library.RenamePerson("Karol", "Day", "", "");
+
+            TestLibrary.Reload();
+            Person karol = Library.FindByGUID(carol.MyGuid);
+            Assert.Equal("Karol Day", karol.FullName);
+            Assert.Equal(1, karol.NumPhotos());
+        }
+
+        [Fact]
+        public void RelationshipToADeletedPersonIsGoneAfterReload()
+        {
+            TestLibrary.Fresh();
+            Person bob = Library.AddPerson("Bob", "Stone");
+            Person dan = Library.AddPerson("Dan", "Hart");
+            bob.AddRelationship(new Relationship(RType.FindByName("Boss of"), dan));
+            bob.Save();
+            Library.SetSelected(dan);
+            Library.DeleteSelected();
+
+            // Closes the notice that the missing link is being removed.
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                foreach (UserMessage notice in Application.OpenForms.OfType<UserMessage>().ToList())
+                    notice.Close();
+            };
+            answer.Start();
+            TestLibrary.Reload();
+            answer.Stop();
+
+            Assert.Empty(Library.FindByGUID(bob.MyGuid).Relationships());
+        }
+
+        [Fact]
+        public void SnapshotTotalsAreTheSumsOfTheLoadedSnapshots()
+        {
+            TestLibrary.Fresh();
+            File.Delete(Options.WorkingDirectory + "NAMEsnp.pbo");
+            LibrarySnapshot.LoadSnapshots();
+            LibrarySnapshot.AddSnapshot(PerfType.NAME, 4000, 3);
+            LibrarySnapshot.AddSnapshot(PerfType.NAME, 2500, 2);
+
+            LibrarySnapshot.LoadSnapshots();
+            LibrarySnapshot name = LibrarySnapshot.Get(PerfType.NAME);
+            Assert.Equal(3, name.Snapshots.Count);
+            Assert.Equal(6500, name.TotalDuration);
+            Assert.Equal(5, name.TotalTrials);
         }
     }
 }
