@@ -32,7 +32,10 @@ public sealed class InterviewTests
         Assert.Null(session.AddTranscript(Speaker.You, "we mostly build payment systems"));
         Assert.Null(session.AddTranscript(Speaker.Interviewer, "Thank you!"));
         Assert.NotNull(session.AddTranscript(Speaker.You, "I have built payment systems before"));
-        Assert.Equal(2, session.Transcript.Count);
+        Assert.NotNull(session.AddTranscript(Speaker.Interviewer, "Расскажите о своём проекте"));
+        Assert.Null(session.AddTranscript(Speaker.You, "расскажите о своём проекте"));
+        Assert.NotNull(session.AddTranscript(Speaker.You, "自己紹介をお願いします"));
+        Assert.Equal(4, session.Transcript.Count);
     }
 
     [Theory]

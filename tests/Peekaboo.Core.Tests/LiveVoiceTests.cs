@@ -45,4 +45,22 @@ public sealed class LiveVoiceTests
         Assert.Equal(1, transcript.Questions);
         Assert.Empty(ended);
     }
+
+    [Fact]
+    public async Task Failed_send_fails_the_start_or_ends_the_session_with_its_cause()
+    {
+        string[] Fail(string json) => throw new IOException("network down");
+        await using var refused = new LiveVoiceSession(new ScriptedService(Fail));
+        var error = await Assert.ThrowsAsync<LiveSessionException>(() =>
+            refused.StartAsync(new LiveVoiceConfig("m", "i"), CancellationToken.None));
+        Assert.Contains("network down", error.Message);
+
+        await using var voice = new LiveVoiceSession(new ScriptedService(json =>
+            json.Contains("session.start") ? ["""{"type":"session.started","session":{"id":"s1"}}"""] : Fail(json)));
+        var ended = new TaskCompletionSource<string>();
+        voice.Ended += ended.SetResult;
+        await voice.StartAsync(new LiveVoiceConfig("m", "i"), CancellationToken.None);
+        voice.SendAudio(new byte[4]);
+        Assert.Equal("network down", await ended.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+    }
 }

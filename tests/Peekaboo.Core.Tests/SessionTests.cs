@@ -44,8 +44,9 @@ public sealed class SessionTests
 
         recorder.End("fallback");
         var quick = recorder.BeginQuick("English", AnswerLength.Short);
+        await engine.AnswerAsync("Why you?");
         recorder.Save("fallback");
-        Assert.Equal((0, 0), (quick.Transcript.Count, quick.Answers.Count));
+        Assert.Equal((0, 1, "fallback"), (quick.Transcript.Count, quick.Answers.Count, quick.Answers[0].Model));
     }
 
     [Fact]

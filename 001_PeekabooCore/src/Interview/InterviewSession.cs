@@ -107,12 +107,15 @@ public sealed partial class InterviewSession : IAsyncDisposable
 
     public void Enqueue(SpeechSegment segment, Speaker speaker)
     {
+        // Counted and reported before the write, so the worker can never report a segment done
+        // ahead of it.
+        BacklogChanged?.Invoke(Interlocked.Increment(ref _busy));
         // Unbounded by design.
-        if (_queue.Writer.TryWrite((segment, speaker)))
+        if (!_queue.Writer.TryWrite((segment, speaker)))
         {
-            // Counted only when the write succeeds; after DisposeAsync completes the writer,
-            // segments are silently ignored.
-            BacklogChanged?.Invoke(Interlocked.Increment(ref _busy));
+            // After DisposeAsync completes the writer, segments are silently ignored and the
+            // count taken back.
+            BacklogChanged?.Invoke(Interlocked.Decrement(ref _busy));
         }
     }
 
@@ -577,10 +580,10 @@ public sealed partial class InterviewSession : IAsyncDisposable
         => text.Split(' ', StringSplitOptions.RemoveEmptyEntries).Length;
 
     /// <summary>
-    /// Runs on lower-cased text, so upper case never needs matching. The apostrophe is kept so
-    /// contractions stay one word.
+    /// Keeps letters, marks and digits of every script, so speech in any language survives. The
+    /// apostrophe is kept so contractions stay one word.
     /// </summary>
-    [GeneratedRegex(@"[^a-z0-9' ]+")]
+    [GeneratedRegex(@"[^\p{L}\p{M}\p{N}' ]+")]
     private static partial Regex NonWord();
     [GeneratedRegex(@"\s+")]
     private static partial Regex Spaces();

@@ -205,7 +205,7 @@ public static class PromptBuilder
             If the transcript doesn't contain the answer, say so. Markdown bullets and **bold** are fine; no headings.
             """);
         AppendSituation(sb, ctx);
-        AppendBlock(sb, "Candidate resume", ctx.Resume, MaxJobChars);
+        AppendBlock(sb, "Candidate resume", ctx.Resume, MaxResumeChars);
         return sb.ToString().TrimEnd();
     }
 

@@ -214,10 +214,11 @@ public sealed class OpenAiClient
 			}
 
 			var status = response.StatusCode;
-			var body = await response.Content.ReadAsStringAsync(ct).ConfigureAwait(false);
-			// Disposed before looping or throwing so each rejected attempt releases its
-			// connection.
-			response.Dispose();
+			string body;
+			// Disposed before looping or throwing, even when reading the error fails, so each
+			// rejected attempt releases its connection.
+			try { body = await response.Content.ReadAsStringAsync(ct).ConfigureAwait(false); }
+			finally { response.Dispose(); }
 			// A null effort sends no reasoning field, so a 400 then has nothing to step down from;
 			// any other status is not an effort refusal and is thrown at once.
 			if (effort is null || status != HttpStatusCode.BadRequest)
@@ -341,10 +342,11 @@ public sealed class OpenAiClient
 		try
 		{
 			// A body that is not JSON falls through to the generic status message.
-			var error = JsonNode.Parse(body)?["error"];
-			message   = error?["message"]?.GetValue<string>();
+			var json = JsonNode.Parse(body);
+			// A non-object error or a non-string message reads as no message.
+			message   = Text(json, "error", "message");
 			// A non-string code reads as no code.
-			code      = Text(error, "code");
+			code      = Text(json, "error", "code");
 		}
 		catch (JsonException) { }
 

@@ -165,8 +165,8 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
             }
             cause = "the connection closed" + (socket.CloseReason is { Length: > 0 } r ? " (" + r + ")" : "");
         }
-        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested) { cause = null; }
-        catch (Exception e) { cause = e.Message; }
+        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested && c.Fault == null) { cause = null; }
+        catch (Exception e) { cause = c.Fault ?? e.Message; }
         // Latched before Gone, so a segment that gives up on this listener already finds IsAvailable false.
         if (cause != null && !c.Ready) _refused = true;
         listener.Gone = true;

@@ -140,7 +140,9 @@ public sealed class LiveVoiceSession : IAsyncDisposable
         }
         catch (OperationCanceledException) when (!ct.IsCancellationRequested)
         {
-            throw new LiveSessionException("The live interviewer didn't start in time.");
+            // A failed send cancels the lifetime too; the start then fails with its error.
+            throw new LiveSessionException(c.Fault is { } fault ? "The live interviewer disconnected: " + fault
+                : "The live interviewer didn't start in time.");
         }
     }
 
@@ -241,8 +243,9 @@ public sealed class LiveVoiceSession : IAsyncDisposable
             // appended only when the socket recorded one.
             cause = "the connection closed" + (socket.CloseReason is { Length: > 0 } r ? " (" + r + ")" : "");
         }
-        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested) { return; }
-        catch (Exception e) { cause = e.Message; }
+        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested && c.Fault == null) { return; }
+        // A failed send cancels the lifetime as well; its error, not the cancellation, is the cause.
+        catch (Exception e) { cause = c.Fault ?? e.Message; }
         // Captured before the next line, which would otherwise make a started session look failed;
         // only a session that actually started reports Ended.
         bool wasStarted = _started.Task.IsCompletedSuccessfully;
@@ -282,8 +285,11 @@ public sealed class LiveVoiceSession : IAsyncDisposable
                 break;
             case "session.closed":
                 UsageSeconds = (double?)e["usage"]?["seconds"] ?? UsageSeconds;
+                string why = "the session ended: " + ((string?)e["reason"] ?? "closed");
+                // A close before the confirmation fails the start at once; only a started session reports Ended.
+                _started.TrySetException(new LiveSessionException("The live interviewer disconnected: " + why));
                 _closed.TrySetResult();
-                if (!_closing) Ended?.Invoke("the session ended: " + ((string?)e["reason"] ?? "closed"));
+                if (!_closing && _started.Task.IsCompletedSuccessfully) Ended?.Invoke(why);
                 // True stops the receive loop, so nothing after the close message is handled and
                 // ReceiveAsync returns without raising Ended a second time.
                 return true;
@@ -343,6 +349,8 @@ internal sealed class RealtimeConnection : IAsyncDisposable
     public CancellationTokenSource Lifetime { get; }
     public bool Ready { get; set; }
     public bool Stopped { get; set; }
+    /// <summary>Why the send loop failed, when a write to the socket did rather than the lifetime ending.</summary>
+    public string? Fault { get; private set; }
 
     public void Attach(IRealtimeSocket socket)
     {
@@ -370,7 +378,11 @@ internal sealed class RealtimeConnection : IAsyncDisposable
             await foreach (string json in _outbox.Reader.ReadAllAsync(Lifetime.Token).ConfigureAwait(false))
                 await socket.SendAsync(json, Lifetime.Token).ConfigureAwait(false);
         }
-        catch (Exception) { Cancel(); }
+        catch (Exception e)
+        {
+            if (!Lifetime.IsCancellationRequested) Fault = e.Message;
+            Cancel();
+        }
     }
 
     /// <summary>Cancels, waits for the sender task, then disposes the socket; only the first call does

@@ -81,7 +81,8 @@ public sealed class OpenAiRealtimeConnector(string apiKey, string? baseUrl = nul
         // fails, as it does on a socket that is already closed or aborted, is ignored.
         private async Task AcknowledgeCloseAsync()
         {
-            CloseReason = $"{ws.CloseStatus} {ws.CloseStatusDescription}".Trim();
+            // A reason already recorded, such as the error a receive failed with, is kept.
+            CloseReason ??= $"{ws.CloseStatus} {ws.CloseStatusDescription}".Trim();
             try
             {
                 using var wait = new CancellationTokenSource();
