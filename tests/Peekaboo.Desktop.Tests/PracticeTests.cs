@@ -1,11 +1,15 @@
-// Stand-ins for the practice room's devices: the microphone (raises the segments a test hands it)
-// and the interviewer's voice (keeps what it was asked to say); and for the answer model, which
-// replies to each call with the next line of a script.
+// Stand-ins for the practice room's devices: the microphone (raises the segments a test hands it),
+// the interviewer's voice (keeps what it was asked to say) and the live room's player; for the answer
+// model, which replies to each call with the next line of a script; and for the realtime service,
+// whose connections a test can hold, feed and have refuse to start.
+using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
+using System.Threading.Channels;
 using Peekaboo.Core.Audio;
 using Peekaboo.Core.Interview;
 using Peekaboo.Core.Library;
 using Peekaboo.Core.OpenAI;
+using Peekaboo.Core.Realtime;
 using Peekaboo.Core.Sessions;
 using Peekaboo.Core.Tests;
 using Peekaboo.Desktop.Services;
@@ -49,6 +53,101 @@ public sealed class PracticeTests
         Assert.Equal(["Tell me about a project.", "I built a compiler.", "Clear and concrete."],
             saved.Transcript.Select(l => l.Text));
     }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task A_live_room_starts_a_fresh_call_when_its_early_connection_was_dropped(bool endSeenBeforeStart)
+    {
+        // The room's UI work is queued, as the app's dispatcher queues it, and run when the test says.
+        var queued = new ConcurrentQueue<Action>();
+        var (room, service, _, _) = LiveRoom(queued.Enqueue);
+        room.Prepare();
+        await Until(() => service.Sockets.Count == 1);
+        service.Sockets[0].Push("""{"type":"session.closed","reason":"idle"}""");
+        await Until(() => !service.Voices[0].IsConnected);
+        void RunQueued() { while (queued.TryDequeue(out var a)) a(); }
+
+        // The dropped connection's end reaches the room before Start, or only once the fresh call runs.
+        if (endSeenBeforeStart) RunQueued();
+        await room.StartAsync();
+        RunQueued();
+
+        Assert.Equal((MockStage.Speaking, null, 2), (room.Stage, room.Error, service.Sockets.Count));
+        await room.DisposeAsync();
+    }
+
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public async Task Ending_a_live_room_while_it_connects_starts_no_call_behind_it(bool early)
+    {
+        var (room, service, mic, store) = LiveRoom(a => a());
+        // Early: the connection from Prepare never opens. Else: the call never confirms its start.
+        var never = new TaskCompletionSource();
+        if (early) { service.FirstOpens = never.Task; room.Prepare(); }
+        else service.Answer = false;
+
+        var starting = room.StartAsync();
+        if (!early) await Until(() => service.Sockets.Count == 1 && mic.Running);
+        await room.EndAsync();
+        await starting;
+
+        Assert.Equal((MockStage.Done, null, false), (room.Stage, room.Error, mic.Running));
+        Assert.Equal(early ? 0 : 1, service.Sockets.Count);
+        Assert.Equal(SessionState.Ended, Assert.Single(store.LoadAll()).State);
+        await room.DisposeAsync();
+    }
+
+    [Fact]
+    public async Task Disposing_a_live_room_while_it_connects_leaves_the_devices_stopped()
+    {
+        var (room, service, mic, _) = LiveRoom(a => a());
+        service.Answer = false;
+        // The microphone opens only after the room has been disposed.
+        using var open = new ManualResetEventSlim();
+        mic.Gate = open;
+
+        var starting = room.StartAsync();
+        await Until(() => service.Sockets.Count == 1);
+        await room.DisposeAsync();
+        open.Set();
+        await starting;
+        await Until(() => mic.Starts == 1);
+
+        Assert.False(mic.Running);
+    }
+
+    [Fact]
+    public async Task A_live_room_gives_the_candidate_the_turn_once_the_interviewer_falls_silent()
+    {
+        var (room, service, _, _) = LiveRoom(a => a());
+        await room.StartAsync();
+        Assert.Equal(MockStage.Speaking, room.Stage);
+
+        // Two loud 16-bit samples, and then no more audio.
+        service.Sockets[0].Push("""{"type":"session.output_audio.delta","delta":"ECcQJw=="}""");
+        await Until(() => room.Stage == MockStage.Listening);
+        await room.DisposeAsync();
+    }
+
+    private static (LiveMockViewModel, LiveService, FakeMicrophone, SessionStore) LiveRoom(Action<Action> ui)
+    {
+        var store = new SessionStore(Temp.Folder());
+        var service = new LiveService();
+        var mic = new FakeMicrophone();
+        var room = new LiveMockViewModel(new CallSession { Mode = SessionMode.Mock, Role = "Engineer" },
+            new InterviewContext { Role = "Engineer" }, new LiveMockServices(service.NewSession, "gpt-live-1.1",
+                new MockInterviewer(new ScriptedGenerator()), mic, new FakePlayer(), store,
+                () => new CaptureOptions(null, true, null, new VadOptions(), CaptureLoopback: false), ui));
+        return (room, service, mic, store);
+    }
+
+    private static async Task Until(Func<bool> done)
+    {
+        for (var i = 0; i < 250 && !done(); i++) await Task.Delay(20);
+        Assert.True(done());
+    }
 }
 
 sealed class FakeMicrophone : IAudioCapture
@@ -58,8 +157,17 @@ sealed class FakeMicrophone : IAudioCapture
     public event Action<string>? Failed { add { } remove { } }
     public string? OutputDeviceName => null;
     public bool EchoCancelled => true;
-    public void Start(CaptureOptions options) { }
-    public void Stop() { }
+    public bool Running { get; private set; }
+    public int Starts { get; private set; }
+    /// <summary>When set, Start waits for it, as a slow device would.</summary>
+    public ManualResetEventSlim? Gate { get; set; }
+    public void Start(CaptureOptions options)
+    {
+        Gate?.Wait();
+        Running = true;
+        Starts++;
+    }
+    public void Stop() => Running = false;
     public void Say() => SegmentReady?.Invoke(new SpeechSegment(new float[1600], 16000, TimeSpan.Zero, false), Speaker.You);
 }
 
@@ -83,4 +191,60 @@ sealed class ScriptedGenerator(params string[] replies) : IAnswerGenerator
         await Task.Yield();
         yield return replies[_next++];
     }
+}
+
+sealed class FakePlayer : ILivePlayer
+{
+    public void Start() { }
+    public void Write(byte[] pcm) { }
+    public void Stop() { }
+    public void Dispose() { }
+}
+
+/// <summary>
+/// Stand-in for the realtime service, a socket per connection. The first connection waits for
+/// FirstOpens; session.start is answered as started unless Answer is off; session.close is confirmed.
+/// </summary>
+sealed class LiveService : IRealtimeConnector
+{
+    public List<LiveVoiceSession> Voices { get; } = [];
+    public List<LiveSocket> Sockets { get; } = [];
+    public Task FirstOpens { get; set; } = Task.CompletedTask;
+    public bool Answer { get; set; } = true;
+    private int _connects;
+
+    public LiveVoiceSession NewSession()
+    {
+        var voice = new LiveVoiceSession(this);
+        Voices.Add(voice);
+        return voice;
+    }
+
+    public async Task<IRealtimeSocket> ConnectAsync(string path, CancellationToken ct)
+    {
+        if (Interlocked.Increment(ref _connects) == 1) await FirstOpens.WaitAsync(ct);
+        var socket = new LiveSocket(this);
+        lock (Sockets) Sockets.Add(socket);
+        return socket;
+    }
+}
+
+sealed class LiveSocket(LiveService service) : IRealtimeSocket
+{
+    private readonly Channel<string> _received = Channel.CreateUnbounded<string>();
+
+    public string? CloseReason => null;
+
+    public void Push(string json) => _received.Writer.TryWrite(json);
+
+    public Task SendAsync(string json, CancellationToken ct)
+    {
+        if (json.Contains("\"session.start\"") && service.Answer) Push("""{"type":"session.started","session":{"id":"s1"}}""");
+        if (json.Contains("\"session.close\"")) Push("""{"type":"session.closed"}""");
+        return Task.CompletedTask;
+    }
+
+    public async Task<string?> ReceiveAsync(CancellationToken ct) => await _received.Reader.ReadAsync(ct);
+
+    public ValueTask DisposeAsync() => ValueTask.CompletedTask;
 }

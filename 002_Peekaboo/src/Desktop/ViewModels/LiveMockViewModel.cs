@@ -20,6 +20,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
     private readonly LiveMockServices _s;
     private readonly System.TimeProvider _time;
     private readonly CancellationTokenSource _lifetime = new();
+    private readonly ITimer _hangover;
     private LiveVoiceSession? _voice;
     private Task? _warm;
     private DateTimeOffset _startedAt, _lastVoice, _clickedAt;
@@ -38,6 +39,12 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         services.Microphone.LevelChanged += (_, db) =>
             services.Ui.Invoke(() => Level = Math.Clamp((db + 60) / 60.0, 0, 1));
         services.Microphone.Failed += m => services.Ui.Invoke(() => Error = m);
+        // No chunk may follow the interviewer's last words, so the turn also passes to the candidate
+        // once VoiceHangover has gone by without one. OnAudio sets it off at each spoken chunk.
+        _hangover = _time.CreateTimer(_ => services.Ui.Invoke(() =>
+        {
+            if (Stage == MockStage.Speaking) Stage = MockStage.Listening;
+        }), null, Timeout.InfiniteTimeSpan, Timeout.InfiniteTimeSpan);
     }
 
     public int Total { get; }
@@ -129,6 +136,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             await DropVoiceAsync().ConfigureAwait(true);
             NewVoice();
         }
+        // End pressed or the room disposed while connecting: no call starts behind it.
+        if (Stage is MockStage.Scoring or MockStage.Done || _lifetime.IsCancellationRequested) return;
         var voice = _voice!;
 
         // The brief is built only after a connected session is in hand, so the early connection in
@@ -152,6 +161,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             _s.Microphone.Stop();
             _s.Player.Stop();
             await DropVoiceAsync().ConfigureAwait(true);
+            // End closed the call while it was starting: the practice is over, not unavailable.
+            if (Stage is MockStage.Scoring or MockStage.Done) return;
             Stage = MockStage.Ready;
             App.Log("live-interviewer", "unavailable: " + ex.Message);
             // A listener on Unavailable takes over reporting the failure. Only without one is the
@@ -161,7 +172,16 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             else Error = ex.Message;
             return;
         }
-        catch (OperationCanceledException) when (_lifetime.IsCancellationRequested) { return; }
+        catch (OperationCanceledException) when (_lifetime.IsCancellationRequested) { }
+        // Ended or disposed while the call was starting: OpenDevices may have started the devices
+        // after EndAsync or DisposeAsync stopped them, so once it is done they are stopped again.
+        if (Stage is MockStage.Scoring or MockStage.Done || _lifetime.IsCancellationRequested)
+        {
+            await devices.ConfigureAwait(true);
+            _s.Microphone.Stop();
+            _s.Player.Stop();
+            return;
+        }
 
         _startedAt = _time.GetUtcNow();
         _lastVoice = _startedAt;
@@ -196,10 +216,11 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private LiveVoiceSession NewVoice()
     {
-        _voice = _s.NewSession();
+        var voice = _voice = _s.NewSession();
         _voice.AudioReceived += OnAudio;
         _voice.TranscriptReceived += OnFragment;
-        _voice.Ended += reason => _s.Ui.Invoke(() => OnEnded(reason));
+        // Only the current session's end counts: one dropped since may still have its end queued.
+        _voice.Ended += reason => _s.Ui.Invoke(() => { if (_voice == voice) OnEnded(reason); });
         _voice.Diagnostic += m => App.Log("live-interviewer", m);
         return _voice;
     }
@@ -296,6 +317,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         if (Rms(pcm) > VoiceRms)
         {
             _lastVoice = now;
+            _hangover.Change(VoiceHangover, Timeout.InfiniteTimeSpan);
             if (!_heard)
             {
                 _heard = true;
@@ -337,8 +359,9 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private void OnEnded(string reason)
     {
-        // A disconnect reported after End started is expected and is ignored.
-        if (Stage is MockStage.Scoring or MockStage.Done) return;
+        // A disconnect reported after End started is expected and is ignored. So is one before Start:
+        // StartAsync replaces an early connection that has been dropped.
+        if (Stage is MockStage.Ready or MockStage.Scoring or MockStage.Done) return;
         _s.Microphone.Stop();
         _s.Player.Stop();
         Error = "The live interviewer disconnected (" + reason +
@@ -398,6 +421,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         // session is disposed.
         await _lifetime.CancelAsync().ConfigureAwait(false);
         await DropVoiceAsync().ConfigureAwait(false);
+        _hangover.Dispose();
         _lifetime.Dispose();
     }
 }
