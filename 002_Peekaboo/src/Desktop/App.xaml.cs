@@ -272,9 +272,9 @@ public partial class App : Application
         home.SettingsSaved += s =>
         {
             overlay.ApplyWindowSettings(s);
-            // Saved settings can turn detection back on even when it started off because of
-            // --multi.
-            _meetings!.Enabled = s.DetectMeetings;
+            // Saved settings turn detection on or off, except with --multi, where it stays off as it
+            // started.
+            _meetings!.Enabled = s.DetectMeetings && !Options.AllowMultipleInstances;
         };
 
         // Meeting detection stays off with --multi, so a second copy can

@@ -76,7 +76,7 @@ public sealed partial class HeadshotsViewModel : ObservableObject
             Error = null;
         }
         catch (Exception ex) when (ex is IOException or NotSupportedException
-                                         or UnauthorizedAccessException)
+                                         or UnauthorizedAccessException or FormatException)
         {
             Error = "Couldn't open that picture: " + ex.Message;
         }
@@ -146,8 +146,16 @@ public sealed partial class HeadshotsViewModel : ObservableObject
         {
             return;
         }
-        File.WriteAllBytes(path, resultBytes);
-        Status = "Saved " + Path.GetFileName(path);
+        try
+        {
+            File.WriteAllBytes(path, resultBytes);
+            Status = "Saved " + Path.GetFileName(path);
+            Error = null;
+        }
+        catch (Exception ex) when (ex is IOException or UnauthorizedAccessException)
+        {
+            Error = "Couldn't save the headshot: " + ex.Message;
+        }
     }
 
     private static BitmapImage Load(byte[] bytes)
