@@ -121,10 +121,10 @@ namespace Peekaboo
                     {
                         return false;
                     }
-                    // Reference comparison, so the same person is not quizzed twice in a row; with
-                    // one eligible person this would loop forever, which the Count == 1 branch
-                    // avoids.
-                    if ((object)person == (object)GetSelected())
+                    // Reference comparison, so the same person is not quizzed twice in a row, unless
+                    // nobody else matches the filter and test type; otherwise this would loop
+                    // forever.
+                    if ((object)person == (object)GetSelected() && NumValidPeople(testType) > 1)
                     {
                         person = null;
                     }
@@ -219,9 +219,9 @@ namespace Peekaboo
         /// </summary>
         static Person GetRandomPerson(PerfType testType, DisplayType displayType)
         {
-            // One is added so the draw can reach the bin total itself, assuming Options.Rand(n)
-            // returns 0..n-1.
-            int selectOffset = Options.Rand(FreqTotal(testType) + 1);
+            // One is added so the draw runs 1..bin total, as Options.Rand(n) returns 0..n-1; a draw
+            // of 0 would also land on the first person.
+            int selectOffset = Options.Rand(FreqTotal(testType)) + 1;
             foreach (Person selectedPerson in SelectPeople(testType, displayType))
             {
                 // The filter and test-type checks skip people who would otherwise hold the offset,
@@ -725,7 +725,7 @@ namespace Peekaboo
                         return (0);
                     }
 
-                // Unknown types yield -1, which GetRandomPerson turns into Rand(0).
+                // Unknown types yield -1.
                 default: return (-1);
             }
         }   // FreqTotal
@@ -913,14 +913,15 @@ namespace Peekaboo
         }
 
         /// <summary>
-        /// Field values carry over from the previous row when a column is missing or the name fails
-        /// validation, since the locals are declared outside the loop.
+        /// The names start empty on each row, so a row without a valid name is skipped instead of
+        /// taking the previous row's name.
         /// </summary>
         public static List<Person> GetPeopleFromCSV(string importFN) {
             List<Person> newPeople = new List<Person>();
 
             StreamReader sReader = new StreamReader(importFN);
             string data = sReader.ReadToEnd();
+            sReader.Close();
             DataTable dTable = CsvParser.Parse(data);
 
             int iFirstName =  GetCSVColumnNum(dTable, "First Name");
@@ -942,6 +943,8 @@ namespace Peekaboo
 
             // loop through people
             for (int row = 1; row < dTable.Rows.Count; row++) {
+                firstName = "";
+                lastName = "";
                 // Casts assume CsvParser stores cells as strings; DBNull would throw.
                 if (iFirstName  >= 0)  firstName   = (string)dTable.Rows[row][iFirstName];
                 if (iLastName   >= 0)  lastName    = (string)dTable.Rows[row][iLastName];
@@ -997,8 +1000,8 @@ namespace Peekaboo
         }   // GetPeopleFromCSV
 
         /// <summary>
-        /// Despite the name, an existing person is kept only when HasChangedData is false; new
-        /// people are always kept.
+        /// An existing person is kept only when HasChangedData is true; new people are always
+        /// kept.
         /// </summary>
         public static List<Person> RemoveExistingPeopleWithNoChanges(List<Person> newList) {
             List<Person> importList = new List<Person>();
@@ -1008,7 +1011,7 @@ namespace Peekaboo
                 // If it already exists then check for changed data
                 if (existPerson != null)
                 {
-                    if (!existPerson.HasChangedData(person))
+                    if (existPerson.HasChangedData(person))
                     {
                         importList.Add(person);
                     }
@@ -1045,11 +1048,12 @@ namespace Peekaboo
 
         /// <summary>
         /// Lines starting with "}" begin a person and "{" lines append to their description; each
-        /// person is saved when the next "}" line arrives.
+        /// person is saved when the next "}" line arrives, and the last one at the end of the file.
         /// </summary>
         public static void AddPeopleFromTextFile(string importFN) {
             StreamReader sReader = new StreamReader(importFN);
             string data = sReader.ReadToEnd();
+            sReader.Close();
             string[] strLines = data.Split(new char[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
             Person lastPerson = null;
 
@@ -1059,11 +1063,10 @@ namespace Peekaboo
                 // if it's a person
                 if (line.StartsWith("}")) 
                 {
-                    // The final person in the file is never saved or added, since no later "}"
-                    // line follows.
                     if (lastPerson != null) {
                         lastPerson.Save();
                         AddPerson(lastPerson);
+                        lastPerson = null;
                     }
 
                     string name = Options.CleanString(line);
@@ -1087,6 +1090,10 @@ namespace Peekaboo
                 }   // if else if line attached to person
 
             }   // Loop through all lines
+            if (lastPerson != null) {
+                lastPerson.Save();
+                AddPerson(lastPerson);
+            }
         }   // AddPeopleFromTextFile
         #endregion
 

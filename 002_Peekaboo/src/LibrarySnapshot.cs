@@ -157,6 +157,10 @@ namespace Peekaboo
       public void ClearSnapshots()
       {
          snapshots = new List<Snapshot>();
+         totalTicks = -1;
+         totalCount = -1;
+         totalDuration = 0;
+         totalTrials = 0;
       }
 
       /// <summary>

@@ -165,10 +165,11 @@ namespace Peekaboo
             if (!File.Exists(fileName))
                 return null;
             
-            StreamReader tr = new StreamReader(fileName);
-            Bitmap returnBmp = new Bitmap(tr.BaseStream);
-            tr.Close();
-            return returnBmp;
+            // GDI+ reads a bitmap's stream for the bitmap's whole life, so a copy is returned and
+            // the file is closed, even when it is no image.
+            using (StreamReader tr = new StreamReader(fileName))
+            using (Bitmap fileBmp = new Bitmap(tr.BaseStream))
+                return new Bitmap(fileBmp);
         }
 
 
@@ -377,6 +378,10 @@ namespace Peekaboo
                   DeleteSubFolders(filePath, "*", false);
                   continue;
               }
+
+              // A matching folder inside another one went with it.
+              if (!File.Exists(filePath))
+                  continue;
 
               FileAttributes attr = File.GetAttributes(filePath);
 

@@ -31,8 +31,8 @@ namespace Peekaboo
 		{
 			
 			xmlWriter.WriteElementString("Date", Date.ToString());
-			xmlWriter.WriteElementString("Description", Description.ToString());
-			xmlWriter.WriteElementString("Location", Location.ToString());
+			xmlWriter.WriteElementString("Description", Description ?? "");
+			xmlWriter.WriteElementString("Location", Location ?? "");
 		}
 
 		private string DateString()
@@ -50,7 +50,7 @@ namespace Peekaboo
 		public override string ToString()
 		{
 			string retval = this.DateString() + " " + Description;
-			if (Location != "") retval += " (" + Location + ")";
+			if (!string.IsNullOrEmpty(Location)) retval += " (" + Location + ")";
 			int addSpace = 10 - retval.Length;
 			for (int x = 0; x < addSpace; x++)
 				retval = " " + retval;

@@ -207,12 +207,12 @@ namespace Peekaboo
             get { return _firstName; }
             set 
             {
-                // Setting a name resets the cached folder name so DirName is recomputed; _altName
-                // is not reset, so AlternateName keeps the value from the first name it was first
-                // read for.
+                // Setting a name resets the cached folder name and alternate name, so DirName and
+                // AlternateName are recomputed.
                 _firstName = Options.ConvertToAscii(value);
                 _firstName = Options.CleanString(_firstName);
                 _dirName = null; 
+                _altName = null;
             }
         }
         public String LastName  
@@ -476,10 +476,10 @@ namespace Peekaboo
         }
         bool AlreadyHasPhoto(string fullFileName)
         {
-            Bitmap newImage = Options.GetBitmapFromFile(fullFileName);
+            using (Bitmap newImage = Options.GetBitmapFromFile(fullFileName))
             foreach (string myPhoto in _photoFNs)
             {
-                Bitmap oldImage = Options.GetBitmapFromFile(myPhoto);
+                using (Bitmap oldImage = Options.GetBitmapFromFile(myPhoto))
                 if(SameImage(oldImage, newImage))
                     return true;
             }
@@ -842,6 +842,7 @@ namespace Peekaboo
             if (node != null)
                 _nextPhotoIndex = int.Parse(node.InnerText);
 
+            _socialNets = new List<SocialNet>();
             xmlNodeList = xmldoc.DocumentElement.SelectNodes("SocialNet");
             foreach (XmlNode socialNode in xmlNodeList)
             {

@@ -654,22 +654,26 @@ namespace Peekaboo
 			// Only Abort cancels. Any other result goes on to add the person.
 			if (getName.ShowDialog() == DialogResult.Abort)
 			{
+				getName.Dispose();
 				return;
 			}
 			// The name check runs before AddPerson, so a duplicate first and last name never
 			// creates a person.
 			if (Library.NameExists(getName.textFirstName.Text, getName.textLastName.Text))
 			{
+				getName.Dispose();
 				MessageBox.Show("Person already exists!");
 				return;
 			}
 			Person p = Library.AddPerson(getName.textFirstName.Text, getName.textLastName.Text);
 			p.NickName = getName.textNickname.Text;
 			p.MaidenName = getName.textMaidenName.Text;
+			getName.Dispose();
 			EditPerson ep = new EditPerson();
 			ep.SetPerson(p);
 			ep.StartPosition = FormStartPosition.CenterParent;
 			ep.ShowDialog();
+			ep.Dispose();
 			// Saved whatever EditPerson returned, because AddPerson has already put the person in
 			// the library.
 			p.Save();
@@ -758,6 +762,7 @@ namespace Peekaboo
 			ProgressGraph pGraph = new ProgressGraph();
 			pGraph.StartPosition = FormStartPosition.CenterParent;
 			pGraph.ShowDialog();
+			pGraph.Dispose();
 			UpdateDisplay();
 		}
 		private void rolloverClose_Click(object sender, System.EventArgs e)
@@ -781,6 +786,7 @@ namespace Peekaboo
 		private void rolloverDeleteFilter_Click(object sender, System.EventArgs e)
 		{
 			Library.DeleteFiltered();
+			UpdateDisplay(true);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -24,6 +25,9 @@ namespace Peekaboo.Classic.Tests
             ann.AddRelationship(new Relationship(RType.FindByName("Works for"), bob));
             ann.AddResult(PerfType.NAME, 3000);
             ann.AddResult(PerfType.NAME, 2000);
+            // An event saved with no place given.
+            bob.AddEvent(new PEvent { Date = new DateTime(2021, 1, 2), Description = "Lunch" });
+            bob.Save();
 
             TestLibrary.Reload();
 
@@ -44,6 +48,7 @@ namespace Peekaboo.Classic.Tests
             Assert.Equal(2500, loaded.AvgTime(PerfType.NAME));
             Assert.Equal(DateTime.Today.ToShortDateString(), loaded.LastQuized(PerfType.NAME));
             Assert.Equal("", loaded.LastQuized(PerfType.PHOTO));
+            Assert.Equal("Lunch", Library.FindByGUID(bob.MyGuid).Events().Single().Description);
         }
 
         [Fact]
@@ -66,6 +71,56 @@ namespace Peekaboo.Classic.Tests
             Library.AddTestFilter("team");
             ArrayList team = Library.SelectPeople(PerfType.NAME, DisplayType.FILTERED);
             Assert.Equal(new[] { untested, fast }, team.Cast<Person>());
+        }
+
+        [Fact]
+        public void SelectBestEndsWhenOnlyTheSelectedPersonIsTestable()
+        {
+            TestLibrary.Fresh();
+            Person ann = Library.AddPerson("Ann", "Lee");
+            Library.AddPerson("Bob", "Stone").IsArchived = true;
+            Library.SetSelected(ann);
+
+            System.Threading.Thread pick = new System.Threading.Thread(() => Library.SelectBest(PerfType.NAME, DisplayType.COMPLETE)) { IsBackground = true };
+            pick.Start();
+            Assert.True(pick.Join(5000), "SelectBest did not return");
+            Assert.Same(ann, Library.GetSelected());
+        }
+
+        [Fact]
+        public void ImportsReadEveryPersonAndKeepOnlyNewOrChangedOnes()
+        {
+            TestLibrary.Fresh();
+            string csv = Path.Combine(Path.GetTempPath(), "peekaboo-import.csv");
+            File.WriteAllText(csv, "Name,E-mail Address\nAnn Lee,ann@example.com\n,nobody@example.com\nBob Stone,\n");
+            Assert.Equal(new[] { "Ann Lee", "Bob Stone" }, Library.GetPeopleFromCSV(csv).Select(p => p.FullName));
+
+            Library.AddPerson("Ann", "Lee");
+            Library.AddPerson("Bob", "Stone");
+            Person changed = new Person { FirstName = "Ann", LastName = "Lee", NickName = "Annie" };
+            Person same = new Person { FirstName = "Bob", LastName = "Stone" };
+            Person fresh = new Person { FirstName = "Cy", LastName = "Park" };
+            List<Person> kept = Library.RemoveExistingPeopleWithNoChanges(new List<Person> { changed, same, fresh });
+            Assert.Equal(new[] { "Ann Lee", "Cy Park" }, kept.Select(p => p.FullName));
+
+            string text = Path.Combine(Path.GetTempPath(), "peekaboo-import.txt");
+            File.WriteAllText(text, "}Dee\n{likes tea\n}Eve\n{plays chess\n");
+            Library.AddPeopleFromTextFile(text);
+            Assert.Equal("likes tea", Library.FindByName("Dee").Description);
+            Assert.Equal("plays chess", Library.FindByName("Eve").Description);
+        }
+
+        [Fact]
+        public void DeleteSubFoldersRemovesMatchingFoldersNestedInOneAnother()
+        {
+            string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(Path.Combine(root, "old1", "keep", "old2"));
+            Directory.CreateDirectory(Path.Combine(root, "keep"));
+            File.WriteAllText(Path.Combine(root, "old1", "keep", "old2", "x.txt"), "x");
+
+            Options.DeleteSubFolders(root, "old*", true);
+
+            Assert.Equal(new[] { Path.Combine(root, "keep") }, Directory.GetDirectories(root));
         }
 
         [Fact]
