@@ -506,8 +506,11 @@ namespace Peekaboo
 			}
 
 			// The image is shown first, then saved under TEMP\IMAGES. That directory is created
-			// when absent.
+			// when absent. The image shown before is let go, and so is the response.
+			Image previous = picture.Image;
 			picture.Image = Image.FromStream(stream);
+			stream.Close();
+			if(previous != null) previous.Dispose();
 
 			string dir = Options.WorkingDirectory + "TEMP\\IMAGES\\";
 			if(!Directory.Exists(dir))
@@ -708,6 +711,11 @@ namespace Peekaboo
 					}
 				}
 			}
+			// No entry matched, or the page had no records section: a failure, and the queue is
+			// advanced by hand here too.
+			failList.Add(curPerson.FullName);
+			this.labelFailed.Text += curPerson.FullName + "\n";
+			ProcessNextInQueue();
 		}
 
 		private void rolloverButton1_Click(object sender, System.EventArgs e)

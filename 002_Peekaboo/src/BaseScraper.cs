@@ -270,12 +270,14 @@ namespace Peekaboo
             _person = person;
 
 			// The state machine starts before the form is shown. ShowDialog then blocks until the
-			// DONE step calls Close.
+			// DONE step calls Close. A run that is already done has closed (and so disposed) the
+			// form, which is then not shown.
 			this.SetNextAction(BrowserAction.GET_SCRAPE_URLS);
 			this.TakeNextAction();
 
             // parent runs modally
-            this.ShowDialog();
+            if (!this.IsDisposed)
+                this.ShowDialog();
         }
 
 		// We do Scrapes like this:
@@ -528,10 +530,13 @@ namespace Peekaboo
             String bodyText = webBrowser1.Document.Body.OuterHtml;
             _profileID = InfoBrowser.ProfileIDFromURLBody(SocialNetType.FACEBOOK, bodyText);
 
-            // An empty ID is logged but still stored on the person.
+            // An empty ID is logged and ends the run, since GET_SCRAPE_URLS would only look it
+            // up again.
             if (_profileID == "")
             {
                 Error.LogError(ErrorType.MISSING_PROFILE_ID, webBrowser1.Url.ToString());
+                SetNextAction(BrowserAction.DONE);
+                return;
             }
 
             _person.SetSocialNet(SocialNetType.FACEBOOK, null, _profileID);
@@ -541,8 +546,8 @@ namespace Peekaboo
 
 		/// <summary>
 		/// Each case sets the next action before running its step. A step may then override it, as
-		/// Action_ScrapePage does with DONE or GOTO_LOGIN, or a tick may resume it after
-		/// navigation.
+		/// Action_ScrapePage does with DONE or GOTO_LOGIN and Action_SetProfileID with DONE, or a
+		/// tick may resume it after navigation.
 		/// </summary>
 		private void TakeNextAction()
 		{
@@ -567,8 +572,10 @@ namespace Peekaboo
 				}
                 else
                 {
+					// Login only comes up mid-run, so the queue (with the page that was sent back
+					// to it) carries on.
 					this.webBrowser1.Visible                    = false;
-                    SetNextAction(BrowserAction.GET_SCRAPE_URLS);
+                    SetNextAction(BrowserAction.GOTO_NEXT_URL);
                     TakeNextAction();
                 }
 				break;
@@ -651,9 +658,11 @@ namespace Peekaboo
 		{
 			string url = this.webBrowser1.Url.ToString();
 
-			// A redirect to the login page replaces the GOTO_NEXT_URL already set.
+			// A redirect to the login page replaces the GOTO_NEXT_URL already set, and the page
+			// goes to the back of the queue to be scraped after login.
 			if (url.Contains("login.php"))
 				{
+					_scrapeURLs.Enqueue(_lastURL);
 					SetNextAction(BrowserAction.GOTO_LOGIN);
 					return;
 				}

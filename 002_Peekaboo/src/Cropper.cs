@@ -121,9 +121,9 @@ namespace Peekaboo
                     HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(source);
                     try
                     {
-                        WebResponse webResponse = webRequest.GetResponse();
-                        Stream responseStream = webResponse.GetResponseStream();
-                        picture.Image = Image.FromStream(responseStream);
+                        using (WebResponse webResponse = webRequest.GetResponse())
+                        using (Stream responseStream = webResponse.GetResponseStream())
+                            picture.Image = Image.FromStream(responseStream);
                     }
                     catch (Exception)
                     {
@@ -275,8 +275,13 @@ namespace Peekaboo
 
             if (width > 0 && height > 0)
             {
-                pictureCropped.BackgroundImage = ImageResizer.CropImage(picture.Image, width, height, xPos, yPos);
-                pictureCropped.BackgroundImage = ImageResizer.ScaleImage(pictureCropped.BackgroundImage, pictureCropped.Width, pictureCropped.Height);
+                // The crop and the preview it replaces are let go once the scaled copy is shown.
+                Image previous = pictureCropped.BackgroundImage;
+                Image cropped = ImageResizer.CropImage(picture.Image, width, height, xPos, yPos);
+                pictureCropped.BackgroundImage = ImageResizer.ScaleImage(cropped, pictureCropped.Width, pictureCropped.Height);
+                cropped.Dispose();
+                if (previous != null)
+                    previous.Dispose();
             }
         }
 

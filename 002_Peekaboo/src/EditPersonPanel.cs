@@ -178,6 +178,7 @@ namespace Peekaboo
                 person.Description = form.textDescription.Text;
                 person.Save();
             }
+            form.Dispose();
             UpdateDisplay();            
         }
 
@@ -308,6 +309,7 @@ namespace Peekaboo
                     person.AddTag(tag);
                 person.Save();
             }
+            form.Dispose();
             UpdateDisplay();
         }
          
@@ -316,6 +318,7 @@ namespace Peekaboo
             InfoBrowser form = new InfoBrowser(SocialNetType.LINKEDIN, Library.GetSelected());
             form.StartPosition = FormStartPosition.CenterParent;
             form.ShowDialog();
+            form.Dispose();
             UpdateDisplay();
            
         }
@@ -325,6 +328,7 @@ namespace Peekaboo
             InfoBrowser form = new InfoBrowser(SocialNetType.FACEBOOK, Library.GetSelected());
             form.StartPosition = FormStartPosition.CenterParent;
             form.ShowDialog();
+            form.Dispose();
             UpdateDisplay();
          
         }
@@ -476,7 +480,11 @@ namespace Peekaboo
                 form.StartPosition = FormStartPosition.CenterParent;
                 form.SetPerson(person);
                 form.SetImage(diag.FileName, ImageSourceType.FILE);
-                form.ShowDialog();
+                // A picture the Cropper skips leaves it nothing to show, and it has closed (and so
+                // disposed) itself.
+                if (!form.IsDisposed)
+                    form.ShowDialog();
+                form.Dispose();
                 
                 // Bring us to this new pic
                 curPhotoNum = person.NumPhotos() - 1;
@@ -506,6 +514,7 @@ namespace Peekaboo
             TreeBrowser form = new TreeBrowser();           
             form.SetSeed(seed);
             form.ShowDialog();
+            form.Dispose();
         }
 
 
@@ -528,6 +537,7 @@ namespace Peekaboo
             PhotoScraper form = new PhotoScraper();
             form.StartPosition = FormStartPosition.CenterParent;
             form.ShowDialog(curPerson);
+            form.Dispose();
             UpdateDisplay();
         }
 
@@ -606,10 +616,10 @@ namespace Peekaboo
 
             // The key is right-aligned to x = 125 and the value starts there. A key plus ":  "
             // measuring 50 px is drawn from x = 75.
-            e.Graphics.DrawString(keyString, e.Font, new SolidBrush(Color.MidnightBlue),
+            e.Graphics.DrawString(keyString, e.Font, Brushes.MidnightBlue,
                        new PointF(125 - strSize.Width, e.Bounds.Y));
 
-            e.Graphics.DrawString(kv.Value, e.Font, new SolidBrush(Color.White),
+            e.Graphics.DrawString(kv.Value, e.Font, Brushes.White,
                   new PointF(125, e.Bounds.Y));
 
             return;
@@ -640,11 +650,11 @@ namespace Peekaboo
             else
                 personString = relationship.To.FullName;
             // The same alignment as the key list, with the column edge at x = 90.
-            e.Graphics.DrawString(relationString, e.Font, new SolidBrush(Color.MidnightBlue),
+            e.Graphics.DrawString(relationString, e.Font, Brushes.MidnightBlue,
                        new PointF(90 - strSize.Width, e.Bounds.Y));
 
             // Put the person to the right
-            e.Graphics.DrawString(personString, e.Font, new SolidBrush(Color.White),
+            e.Graphics.DrawString(personString, e.Font, Brushes.White,
                   new PointF(90, e.Bounds.Y));
 
             return;

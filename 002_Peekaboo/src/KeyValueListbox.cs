@@ -85,9 +85,9 @@ namespace Peekaboo
 
       wSize = e.Graphics.MeasureString(key, e.Font);
 
-      e.Graphics.DrawString(key, e.Font, new SolidBrush(Color.MidnightBlue), 
+      e.Graphics.DrawString(key, e.Font, Brushes.MidnightBlue, 
                             new PointF(TextOffset - wSize.Width, e.Bounds.Y));
-      e.Graphics.DrawString(value, e.Font, new SolidBrush(Color.White), 
+      e.Graphics.DrawString(value, e.Font, Brushes.White, 
                             new PointF(TextOffset, e.Bounds.Y));
     }
   }

@@ -294,7 +294,8 @@ namespace Peekaboo
         ////////////////////////////////////////////////////////////////////////////////
         void ResetColors()
         {
-            // In edit mode the text boxes use Black on AliceBlue, so they are not reset to Ivory.
+            // In edit mode the text boxes use Black on AliceBlue, so they are reset to Black
+            // there instead of Ivory.
             if (isEditable == false)
             {
                 textFirstname.ForeColor = Color.Ivory;
@@ -304,6 +305,16 @@ namespace Peekaboo
                 textDescription.ForeColor = Color.Ivory;
                 tagList.ForeColor = Color.Ivory;
             }
+            else
+            {
+                textFirstname.ForeColor = Color.Black;
+                textLastname.ForeColor = Color.Black;
+                textMaidenname.ForeColor = Color.Black;
+                textNickname.ForeColor = Color.Black;
+                textDescription.ForeColor = Color.Black;
+                tagList.ForeColor = Color.Ivory;
+            }
+            keyValueList.ForeColor = Color.Ivory;
         }
 
         /////////////////////////////////////////////////////////////////////////////
@@ -435,6 +446,7 @@ namespace Peekaboo
                 }
                 displayPerson.Save();
             }
+            tagDlg.Dispose();
 
             UpdatePerson();
         }
@@ -463,6 +475,7 @@ namespace Peekaboo
             InfoBrowser infoDlg = new InfoBrowser(SocialNetType.LINKEDIN, displayPerson);
             infoDlg.StartPosition = FormStartPosition.CenterParent;
             infoDlg.ShowDialog();
+            infoDlg.Dispose();
             // Saves whatever the dialog changed, whatever result it returned.
             displayPerson.Save();
 
@@ -475,6 +488,7 @@ namespace Peekaboo
             InfoBrowser infoDlg = new InfoBrowser(SocialNetType.FACEBOOK, displayPerson);
             infoDlg.StartPosition = FormStartPosition.CenterParent;
             infoDlg.ShowDialog();
+            infoDlg.Dispose();
             displayPerson.Save();
 
             UpdatePerson();
@@ -485,6 +499,7 @@ namespace Peekaboo
             PhotoScraper photoScrape = new PhotoScraper();
             photoScrape.StartPosition = FormStartPosition.CenterParent;
             photoScrape.ShowDialog(displayPerson);
+            photoScrape.Dispose();
             displayPerson.Save();
 
             UpdatePerson();
@@ -499,17 +514,23 @@ namespace Peekaboo
             // If the ListBox has focus, draw a focus rectangle around the selected item.
             e.DrawFocusRectangle();
 
+            // Index is -1 when the empty list paints, and there is no item to draw then.
+            if (e.Index < 0)
+                return;
+
             SizeF size;
             size = new SizeF();
             KeyValue cur = (KeyValue)keyValueList.Items[e.Index];
 
             // The key is right-aligned to x = 50 and the value starts at x = 50, so the colons
             // line up. For example, a key measuring 30 px is drawn from x = 20. A key wider than
-            // 50 px starts left of the item's edge and is cut off.
+            // 50 px starts left of the item's edge and is cut off. The value takes the list's
+            // ForeColor, which timer1_Tick blinks while the fields differ from comparePerson.
             String strKey = cur.Key + ":  ";
             size = e.Graphics.MeasureString(strKey, e.Font);
-            e.Graphics.DrawString(strKey, e.Font, new SolidBrush(Color.MidnightBlue), new PointF(50 - size.Width, e.Bounds.Y));
-            e.Graphics.DrawString(cur.Value, e.Font, new SolidBrush(Color.White), new PointF(50, e.Bounds.Y));
+            e.Graphics.DrawString(strKey, e.Font, Brushes.MidnightBlue, new PointF(50 - size.Width, e.Bounds.Y));
+            using (SolidBrush valueBrush = new SolidBrush(keyValueList.ForeColor))
+                e.Graphics.DrawString(cur.Value, e.Font, valueBrush, new PointF(50, e.Bounds.Y));
         }
 
         private void rolloverCutKeyValue_Click(object sender, EventArgs e)
@@ -535,12 +556,14 @@ namespace Peekaboo
             // Only Abort skips adding. Any other result adds the entered key and value.
             if (keyvalDlg.ShowDialog() == DialogResult.Abort)
             {
+                keyvalDlg.Dispose();
                 return;
             }
 
             KeyValue newItem = new KeyValue();
             newItem.Key = keyvalDlg.Key;
             newItem.Value = keyvalDlg.textValue.Text;
+            keyvalDlg.Dispose();
             displayPerson.AddKeyValue(newItem);
             displayPerson.Save();
             UpdatePerson();

@@ -151,6 +151,7 @@ namespace Peekaboo {
             pts[4] = new Point(0, qHeight);
             Brush b = new SolidBrush(childColor);
             g.FillPolygon(b, pts);
+            b.Dispose();
             g.DrawLine(Pens.DarkBlue, new Point(0, qHeight - 1), pts[1]);
             g.DrawLine(Pens.DarkBlue, new Point(qWidth, qHeight - 1), pts[2]);
         }

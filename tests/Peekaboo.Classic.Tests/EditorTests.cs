@@ -116,6 +116,90 @@ namespace Peekaboo.Classic.Tests
         }
 
         [Fact]
+        public void WebPicturesThatFailEndTheCropper()
+        {
+            TestLibrary.Fresh();
+            Cropper cropper = new Cropper();
+            cropper.SetPerson(Library.AddPerson("Ann", "Lee"));
+            // Nothing listens on port 1, so both downloads fail; after the second the queue is empty.
+            var queue = new System.Collections.Generic.Queue<string>(new[] { "http://127.0.0.1:1/a.jpg", "http://127.0.0.1:1/b.jpg" });
+
+            cropper.SetImageQueue(queue, ImageSourceType.WEB);
+
+            Assert.True(cropper.IsDisposed);
+        }
+
+        [Fact]
+        public void CustomFieldsPaintWhenEmptyAndShowADifferenceFromTheComparedPerson()
+        {
+            TestLibrary.Fresh();
+            Person ann = Library.AddPerson("Ann", "Lee");
+            ann.AddKeyValue(new KeyValue("Employer", "Acme"));
+            PersonReview review = new PersonReview();
+            ListBox fields = (ListBox)typeof(PersonReview).GetField("keyValueList", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(review);
+            using (Bitmap bmp = new Bitmap(200, 20))
+            using (Graphics g = Graphics.FromImage(bmp))
+            {
+                // The empty list paints with no item.
+                Click(review, "DrawKeyListHandler", fields, new DrawItemEventArgs(g, fields.Font, new Rectangle(0, 0, 200, 20), -1, DrawItemState.None, fields.ForeColor, fields.BackColor));
+
+                // Compared with someone who has no custom fields, one blink turns the field's
+                // value LightSalmon.
+                review.SetPerson(ann);
+                review.SetComparePerson(Library.AddPerson("Bob", "Stone"));
+                Click(review, "timer1_Tick", null, EventArgs.Empty);
+                Click(review, "DrawKeyListHandler", fields, new DrawItemEventArgs(g, fields.Font, new Rectangle(0, 0, 200, 20), 0, DrawItemState.None, fields.ForeColor, fields.BackColor));
+                bool salmon = false;
+                for (int x = 0; x < bmp.Width; x++)
+                    for (int y = 0; y < bmp.Height; y++)
+                    {
+                        Color c = bmp.GetPixel(x, y);
+                        salmon |= c.R > 200 && c.B < 180;
+                    }
+                Assert.True(salmon);
+            }
+        }
+
+        [Fact]
+        public void PickingAPhotoTooSmallToCropLeavesTheEditorOpen()
+        {
+            TestLibrary.Fresh();
+            Library.SetSelected(Library.AddPerson("Ann", "Lee"));
+            EditPersonPanel panel = new EditPersonPanel();
+            panel.UpdateDisplay();
+            // 30 pixels wide, under the Cropper's 50, so the Cropper skips it and has nothing left.
+            string source = Path.Combine(Path.GetTempPath(), "peekaboo-small.jpg");
+            using (Bitmap bmp = new Bitmap(30, 30))
+                bmp.Save(source, System.Drawing.Imaging.ImageFormat.Jpeg);
+
+            // Answers the file dialog with that file once it is open.
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => Descendants(f).Any(c => c is Button && c.Text == "Open"));
+                if (dialog == null)
+                    return;
+                answer.Stop();
+                Descendants(dialog).OfType<ComboBox>().First(c => c.Visible && c.DropDownStyle == ComboBoxStyle.DropDown).Text = source;
+                Descendants(dialog).OfType<Button>().First(b => b.Text == "Open").PerformClick();
+            };
+            answer.Start();
+            Click(panel, "buttonAddPhoto_Click", null, EventArgs.Empty);
+
+            Assert.Equal(0, Library.GetSelected().NumPhotos());
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Descendants(Control parent)
+        {
+            foreach (Control child in parent.Controls)
+            {
+                yield return child;
+                foreach (Control grandchild in Descendants(child))
+                    yield return grandchild;
+            }
+        }
+
+        [Fact]
         public void CsvImportReadsQuotedFieldsAndShortRows()
         {
             string file = Path.Combine(Path.GetTempPath(), "peekaboo-contacts.csv");
