@@ -506,10 +506,13 @@ namespace Peekaboo
 			}
 
 			// The image is shown first, then saved under TEMP\IMAGES. That directory is created
-			// when absent. The image shown before is let go, and so is the response.
+			// when absent. The image shown before is let go, and so is the response: GDI+ reads an
+			// image's stream for the image's whole life, so the image is read from a copy.
 			Image previous = picture.Image;
-			picture.Image = Image.FromStream(stream);
+			MemoryStream copy = new MemoryStream();
+			stream.CopyTo(copy);
 			stream.Close();
+			picture.Image = Image.FromStream(copy);
 			if(previous != null) previous.Dispose();
 
 			string dir = Options.WorkingDirectory + "TEMP\\IMAGES\\";

@@ -121,9 +121,13 @@ namespace Peekaboo
                     HttpWebRequest webRequest = (HttpWebRequest)WebRequest.Create(source);
                     try
                     {
+                        // GDI+ reads an image's stream for the image's whole life, so the picture
+                        // is read from a copy and the response is let go.
+                        MemoryStream copy = new MemoryStream();
                         using (WebResponse webResponse = webRequest.GetResponse())
                         using (Stream responseStream = webResponse.GetResponseStream())
-                            picture.Image = Image.FromStream(responseStream);
+                            responseStream.CopyTo(copy);
+                        picture.Image = Image.FromStream(copy);
                     }
                     catch (Exception)
                     {
@@ -132,7 +136,16 @@ namespace Peekaboo
                     }
                     break;
                 case ImageSourceType.FILE:
-                    picture.Image = Options.GetBitmapFromFile(source);
+                    // A file that is no picture is skipped, as a web picture that fails is.
+                    try
+                    {
+                        picture.Image = Options.GetBitmapFromFile(source);
+                    }
+                    catch (Exception)
+                    {
+                        this.NextImage();
+                        return;
+                    }
 
                     break;
 

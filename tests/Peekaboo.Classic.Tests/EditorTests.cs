@@ -160,17 +160,23 @@ namespace Peekaboo.Classic.Tests
             }
         }
 
-        [Fact]
-        public void PickingAPhotoTooSmallToCropLeavesTheEditorOpen()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PickingAPhotoTheCropperSkipsLeavesTheEditorOpen(bool noPicture)
         {
             TestLibrary.Fresh();
             Library.SetSelected(Library.AddPerson("Ann", "Lee"));
             EditPersonPanel panel = new EditPersonPanel();
             panel.UpdateDisplay();
-            // 30 pixels wide, under the Cropper's 50, so the Cropper skips it and has nothing left.
-            string source = Path.Combine(Path.GetTempPath(), "peekaboo-small.jpg");
-            using (Bitmap bmp = new Bitmap(30, 30))
-                bmp.Save(source, System.Drawing.Imaging.ImageFormat.Jpeg);
+            // 30 pixels wide, under the Cropper's 50, or no picture at all, so the Cropper skips it
+            // and has nothing left.
+            string source = Path.Combine(Path.GetTempPath(), "peekaboo-skipped.jpg");
+            if (noPicture)
+                File.WriteAllText(source, "not a picture");
+            else
+                using (Bitmap bmp = new Bitmap(30, 30))
+                    bmp.Save(source, System.Drawing.Imaging.ImageFormat.Jpeg);
 
             // Answers the file dialog with that file once it is open.
             Timer answer = new Timer { Interval = 50 };
