@@ -216,11 +216,10 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private LiveVoiceSession NewVoice()
     {
-        var voice = _voice = _s.NewSession();
+        _voice = _s.NewSession();
         _voice.AudioReceived += OnAudio;
         _voice.TranscriptReceived += OnFragment;
-        // Only the current session's end counts: one dropped since may still have its end queued.
-        _voice.Ended += reason => _s.Ui.Invoke(() => { if (_voice == voice) OnEnded(reason); });
+        _voice.Ended += reason => _s.Ui.Invoke(() => OnEnded(reason));
         _voice.Diagnostic += m => App.Log("live-interviewer", m);
         return _voice;
     }
@@ -359,9 +358,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private void OnEnded(string reason)
     {
-        // A disconnect reported after End started is expected and is ignored. So is one before Start:
-        // StartAsync replaces an early connection that has been dropped.
-        if (Stage is MockStage.Ready or MockStage.Scoring or MockStage.Done) return;
+        // A disconnect reported after End started is expected and is ignored.
+        if (Stage is MockStage.Scoring or MockStage.Done) return;
         _s.Microphone.Stop();
         _s.Player.Stop();
         Error = "The live interviewer disconnected (" + reason +
