@@ -74,9 +74,12 @@ sealed class ScriptedService(Func<string, string[]> reply) : IRealtimeConnector,
     public Task SendAsync(string json, CancellationToken ct)
     {
         Sent.Add(json);
-        foreach (string r in reply(json)) _replies.Writer.TryWrite(r);
+        foreach (string r in reply(json)) Push(r);
         return Task.CompletedTask;
     }
+
+    /// <summary>Delivers a message the service sends unasked.</summary>
+    public void Push(string json) => _replies.Writer.TryWrite(json);
 
     public async Task<string?> ReceiveAsync(CancellationToken ct) => await _replies.Reader.ReadAsync(ct);
 

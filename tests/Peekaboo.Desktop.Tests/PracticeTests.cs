@@ -4,7 +4,6 @@
 // whose connections a test can hold, feed and have refuse to start.
 using System.Collections.Concurrent;
 using System.Runtime.CompilerServices;
-using System.Threading.Channels;
 using Peekaboo.Core.Audio;
 using Peekaboo.Core.Interview;
 using Peekaboo.Core.Library;
@@ -202,13 +201,13 @@ sealed class FakePlayer : ILivePlayer
 }
 
 /// <summary>
-/// Stand-in for the realtime service, a socket per connection. The first connection waits for
+/// Stand-in for the realtime service, a scripted socket per connection. The first connection waits for
 /// FirstOpens; session.start is answered as started unless Answer is off; session.close is confirmed.
 /// </summary>
 sealed class LiveService : IRealtimeConnector
 {
     public List<LiveVoiceSession> Voices { get; } = [];
-    public List<LiveSocket> Sockets { get; } = [];
+    public List<ScriptedService> Sockets { get; } = [];
     public Task FirstOpens { get; set; } = Task.CompletedTask;
     public bool Answer { get; set; } = true;
     private int _connects;
@@ -223,28 +222,12 @@ sealed class LiveService : IRealtimeConnector
     public async Task<IRealtimeSocket> ConnectAsync(string path, CancellationToken ct)
     {
         if (Interlocked.Increment(ref _connects) == 1) await FirstOpens.WaitAsync(ct);
-        var socket = new LiveSocket(this);
+        var socket = new ScriptedService(Reply);
         lock (Sockets) Sockets.Add(socket);
         return socket;
     }
-}
 
-sealed class LiveSocket(LiveService service) : IRealtimeSocket
-{
-    private readonly Channel<string> _received = Channel.CreateUnbounded<string>();
-
-    public string? CloseReason => null;
-
-    public void Push(string json) => _received.Writer.TryWrite(json);
-
-    public Task SendAsync(string json, CancellationToken ct)
-    {
-        if (json.Contains("\"session.start\"") && service.Answer) Push("""{"type":"session.started","session":{"id":"s1"}}""");
-        if (json.Contains("\"session.close\"")) Push("""{"type":"session.closed"}""");
-        return Task.CompletedTask;
-    }
-
-    public async Task<string?> ReceiveAsync(CancellationToken ct) => await _received.Reader.ReadAsync(ct);
-
-    public ValueTask DisposeAsync() => ValueTask.CompletedTask;
+    private string[] Reply(string json) =>
+        json.Contains("\"session.start\"") && Answer ? ["""{"type":"session.started","session":{"id":"s1"}}"""]
+        : json.Contains("\"session.close\"") ? ["""{"type":"session.closed"}"""] : [];
 }
