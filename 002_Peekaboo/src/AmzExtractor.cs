@@ -659,12 +659,8 @@ namespace Peekaboo
 					start = searchString.IndexOf(key1, start);
 					if(start == -1)
 					{
-						failList.Add(curPerson.FullName);
-						this.labelFailed.Text += curPerson.FullName + "\n";
- 						// A failure here triggers no navigation, so the queue has to be advanced
- 						// by hand or extraction would stop.
- 						ProcessNextInQueue();
-						return;
+						// No entry left: the failure below.
+						break;
 					}
 					else
 					{
@@ -714,8 +710,8 @@ namespace Peekaboo
 					}
 				}
 			}
-			// No entry matched, or the page had no records section: a failure, and the queue is
-			// advanced by hand here too.
+			// No entry matched, or the page had no records section. A failure triggers no
+			// navigation, so the queue has to be advanced by hand or extraction would stop.
 			failList.Add(curPerson.FullName);
 			this.labelFailed.Text += curPerson.FullName + "\n";
 			ProcessNextInQueue();

@@ -296,24 +296,13 @@ namespace Peekaboo
         {
             // In edit mode the text boxes use Black on AliceBlue, so they are reset to Black
             // there instead of Ivory.
-            if (isEditable == false)
-            {
-                textFirstname.ForeColor = Color.Ivory;
-                textLastname.ForeColor = Color.Ivory;
-                textMaidenname.ForeColor = Color.Ivory;
-                textNickname.ForeColor = Color.Ivory;
-                textDescription.ForeColor = Color.Ivory;
-                tagList.ForeColor = Color.Ivory;
-            }
-            else
-            {
-                textFirstname.ForeColor = Color.Black;
-                textLastname.ForeColor = Color.Black;
-                textMaidenname.ForeColor = Color.Black;
-                textNickname.ForeColor = Color.Black;
-                textDescription.ForeColor = Color.Black;
-                tagList.ForeColor = Color.Ivory;
-            }
+            Color textColor = isEditable ? Color.Black : Color.Ivory;
+            textFirstname.ForeColor = textColor;
+            textLastname.ForeColor = textColor;
+            textMaidenname.ForeColor = textColor;
+            textNickname.ForeColor = textColor;
+            textDescription.ForeColor = textColor;
+            tagList.ForeColor = Color.Ivory;
             keyValueList.ForeColor = Color.Ivory;
         }
 
