@@ -224,7 +224,7 @@ namespace Peekaboo
             this.rolloverClose.TabIndex = 74;
             this.rolloverClose.Text = "&Close";
             this.rolloverClose.UseVisualStyleBackColor = false;
-            this.rolloverClose.Click += new System.EventHandler(this.rolloverButton1_Click);
+            this.rolloverClose.Click += new System.EventHandler(this.rolloverClose_Click);
             // 
             // labelFailed
             // 
@@ -234,7 +234,7 @@ namespace Peekaboo
             this.labelFailed.Name = "labelFailed";
             this.labelFailed.Size = new System.Drawing.Size(114, 225);
             this.labelFailed.TabIndex = 89;
-            this.labelFailed.Click += new System.EventHandler(this.label3_Click);
+            this.labelFailed.Click += new System.EventHandler(this.labelFailed_Click);
             // 
             // label4
             // 
@@ -717,7 +717,7 @@ namespace Peekaboo
 			ProcessNextInQueue();
 		}
 
-		private void rolloverButton1_Click(object sender, System.EventArgs e)
+		private void rolloverClose_Click(object sender, System.EventArgs e)
 		{
 			this.Close(); 
 		}
@@ -966,7 +966,7 @@ namespace Peekaboo
 			}
 		}
 
-		private void label3_Click(object sender, System.EventArgs e)
+		private void labelFailed_Click(object sender, System.EventArgs e)
 		{
 		
 		}

@@ -323,7 +323,7 @@ namespace Peekaboo
             this.rolloverButtonCancel.TabIndex = 73;
             this.rolloverButtonCancel.Text = "&Skip";
             this.rolloverButtonCancel.UseVisualStyleBackColor = false;
-            this.rolloverButtonCancel.Click += new System.EventHandler(this.rolloverButton1_Click);
+            this.rolloverButtonCancel.Click += new System.EventHandler(this.rolloverButtonCancel_Click);
             // 
             // rolloverRecrop
             // 

@@ -496,7 +496,7 @@ namespace Peekaboo
 
         }
 
-        private void rolloverButton1_Click(object sender, EventArgs e)
+        private void rolloverButtonCancel_Click(object sender, EventArgs e)
         {
             rolloverButtonCancel.Hide();
             rolloverSkipAll.Hide();
