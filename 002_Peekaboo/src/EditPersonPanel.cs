@@ -258,9 +258,9 @@ namespace Peekaboo
             {
                 // If the person already has this type of relationship to the same target, nothing
                 // is added to either side.
-                Relationship inverseCheck = person.FindRelationship(relationship.Type, relationship.To);
+                Relationship duplicate = person.FindRelationship(relationship.Type, relationship.To);
                 
-                if (inverseCheck != null)
+                if (duplicate != null)
                     return;
                 
                 person.AddRelationship(relationship);
@@ -568,9 +568,9 @@ namespace Peekaboo
                 // This check runs before the original is removed. A duplicate leaves the original
                 // untouched. An edit that keeps the same type and person finds the original itself
                 // and also changes nothing.
-                Relationship inverseCheck = person.FindRelationship(relationship.Type, relationship.To);
+                Relationship duplicate = person.FindRelationship(relationship.Type, relationship.To);
 
-                if (inverseCheck != null)
+                if (duplicate != null)
                     return;
 
                 // Take out the original version
