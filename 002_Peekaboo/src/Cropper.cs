@@ -20,7 +20,7 @@ namespace Peekaboo
         private System.Collections.Generic.Queue<string> _imageQueue;
         private ImageSourceType _imageType;
         private Person _curPerson;
-    private string _curImageType;
+        private string _curImageExtension;
         public System.Collections.Generic.List<PictureBox> pictureList;
      
         public Cropper()
@@ -113,7 +113,7 @@ namespace Peekaboo
             string source = _imageQueue.Dequeue();
             // Takes the last four characters, such as ".jpg", and reuses them as the temp file
             // extension. A source shorter than four characters throws here.
-            _curImageType = source.Substring(source.Length - 4);
+            _curImageExtension = source.Substring(source.Length - 4);
 
             switch (_imageType)
             {
@@ -433,7 +433,7 @@ namespace Peekaboo
             // WorkingDirectory is joined with no separator, so it must end with one. The same temp
             // file is overwritten on each accept.
             string dir = Options.WorkingDirectory + "TEMP" + "\\" + "IMAGES";
-            string fileNameWithExt = "\\" + "tempcrop" + _curImageType;
+            string fileNameWithExt = "\\" + "tempcrop" + _curImageExtension;
 
             if (!Directory.Exists(dir))
                 Directory.CreateDirectory(dir);
