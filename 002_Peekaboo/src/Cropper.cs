@@ -64,7 +64,7 @@ namespace Peekaboo
         private void UpdatePhotos()
         {
             for (int i = 0; i < Math.Min(_curPerson.NumPhotos(), pictureList.Count); i++)
-                pictureList[i].Image = (Image)_curPerson.GetPhoto(i);
+                pictureList[i].Image = _curPerson.GetPhoto(i);
 
             // Clears the boxes past the last photo. With more than nine photos this loop does not
             // run.
@@ -174,13 +174,13 @@ namespace Peekaboo
             {
                 imageScale = (float)picture.Image.Height / picture.Height;
                 yOffset = 0;
-                xOffset = (int)(0.5f * (float)(picture.Width - (float)picture.Image.Width / imageScale));
+                xOffset = (int)(0.5f * (picture.Width - picture.Image.Width / imageScale));
             }
             else
             {
                 imageScale = (float)picture.Image.Width / picture.Width;
                 xOffset = 0;
-                yOffset = (int)(0.5f * ((float)picture.Height - (float)picture.Image.Height / imageScale));
+                yOffset = (int)(0.5f * (picture.Height - picture.Image.Height / imageScale));
             }
             rolloverButtonCancel.Show();
             rolloverSkipAll.Show();
