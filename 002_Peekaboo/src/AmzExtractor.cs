@@ -302,8 +302,7 @@ namespace Peekaboo
 		private string GenerateExtractionURL()
 		{
 			// %20 joins first and last name, so the query reads "First Last".
-			string url = "http://phonebook.example/phone/phone.mhtml?query=" + curPerson.FirstName + "%20" + curPerson.LastName;
-			return url;
+			return "http://phonebook.example/phone/phone.mhtml?query=" + curPerson.FirstName + "%20" + curPerson.LastName;
 		}
 
 		private void SaveFailList()

@@ -671,8 +671,7 @@ namespace Peekaboo
 			// A page with no body is skipped and the queue continues.
 			if ( webBrowser1.Document.Body != null)
 			{
-				bool done = ParsePageData(webBrowser1.Document.Body.OuterHtml);
-				if ( ! done )
+				if ( ! ParsePageData(webBrowser1.Document.Body.OuterHtml) )
 				{
 					SetNextAction(BrowserAction.DONE);
 				}
