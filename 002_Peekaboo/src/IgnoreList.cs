@@ -23,8 +23,8 @@ namespace Peekaboo {
 			Names.Add(newName);
 			Save();
 		}
-		public static bool Contains(string newName) {
-			return Names.Contains(newName);
+		public static bool Contains(string name) {
+			return Names.Contains(name);
 		}
 		private static void Load() {
 			_ignoreList = new List<string>();
