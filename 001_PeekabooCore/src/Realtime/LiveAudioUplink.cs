@@ -18,7 +18,7 @@ public sealed class LiveAudioUplink : ISpeechObserver
     {
         _send = send;
         // Resamples from the capture rate to 24 kHz and cuts packets of about 100 ms.
-        _chunker = new Pcm16Chunker(sampleRate, 24000, 100);
+        _chunker = new Pcm16Chunker(sampleRate, Pcm16Chunker.RealtimeRate, 100);
     }
 
     /// <summary>The ordinary shape: straight into an open realtime session.</summary>

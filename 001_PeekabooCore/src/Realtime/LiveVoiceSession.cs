@@ -210,7 +210,7 @@ public sealed class LiveVoiceSession : IAsyncDisposable
             ["instructions"] = config.Instructions,
             ["audio"] = new JsonObject
             {
-                ["format"] = new JsonObject { ["type"] = "audio/pcm", ["rate"] = 24000 },
+                ["format"] = new JsonObject { ["type"] = "audio/pcm", ["rate"] = Pcm16Chunker.RealtimeRate },
                 ["output"] = new JsonObject { ["voice"] = config.Voice },
             },
         };
