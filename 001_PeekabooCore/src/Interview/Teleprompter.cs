@@ -85,11 +85,11 @@ public sealed class Teleprompter
         if (words <= 0 || extent <= viewport || viewport <= 0) return 0d;
         // Position in words is seconds × WPM / 60, capped at the script length; 40 s at 150 WPM is
         // 100 words.
-        var words0 = Math.Min(words, _spokenSeconds * WordsPerMinute / 60d);
+        var wordsRead = Math.Min(words, _spokenSeconds * WordsPerMinute / 60d);
         // The reading position is mapped proportionally onto the page and lifted by a third of the
         // viewport so it sits on the reading line; e.g. 100 of 400 words on a 4000 DIP page with
         // an 800 DIP viewport gives 1000 − 264 = 736.
-        return Math.Clamp(words0 / words * extent - viewport * ReadingLine, 0d, extent - viewport);
+        return Math.Clamp(wordsRead / words * extent - viewport * ReadingLine, 0d, extent - viewport);
     }
 
     /// <summary>
@@ -102,8 +102,8 @@ public sealed class Teleprompter
         if (words <= 0 || extent <= 0 || WordsPerMinute <= 0) return;
         // Inverse of TargetOffset: adds back the reading-line lift to find the word position on
         // screen.
-        var words0 = Math.Max(0d, offset + viewport * ReadingLine);
-        _spokenSeconds = words0 / extent * words * 60d / WordsPerMinute;
+        var readingPosition = Math.Max(0d, offset + viewport * ReadingLine);
+        _spokenSeconds = readingPosition / extent * words * 60d / WordsPerMinute;
         // After a sync the lead-in is spent, so resuming never stalls for another 1.5 s.
         _leadIn = 0;
     }
