@@ -54,8 +54,8 @@ public sealed class MonoResampler
         // Expected output length plus 64 samples of slack for filter delay and rounding; 480
         // samples at 48→24 kHz allow 304.
         var output = new float[(int)Math.Ceiling(samplesRead * _ratio) + 64];
-        var outPicked = _resampler.ResampleOut(output, samplesRead, output.Length, 1);
+        var produced = _resampler.ResampleOut(output, samplesRead, output.Length, 1);
         // The array is only trimmed when fewer samples were produced than allocated.
-        return outPicked == output.Length ? output : output[..outPicked];
+        return produced == output.Length ? output : output[..produced];
     }
 }

@@ -63,7 +63,7 @@ public sealed record SpeechSegment(float[] Samples, int SampleRate, TimeSpan Sta
 /// </summary>
 public sealed class VoiceActivitySegmenter
 {
-    readonly VadOptions _o;
+    readonly VadOptions _options;
     readonly int _frameSize;
 
     // Frame thresholds in frames, derived from the millisecond settings once.
@@ -94,22 +94,22 @@ public sealed class VoiceActivitySegmenter
 
     public VoiceActivitySegmenter(VadOptions? options = null)
     {
-        _o = options ?? new VadOptions();
-        _frameSize = _o.SampleRate * _o.FrameMs / 1000;
+        _options = options ?? new VadOptions();
+        _frameSize = _options.SampleRate * _options.FrameMs / 1000;
         if (_frameSize <= 0)
             throw new ArgumentException("Frame size must be positive.", nameof(options));
-        _startFrames = Math.Max(1, _o.MinSpeechStartMs / _o.FrameMs);
-        _endFrames = Math.Max(1, _o.EndSilenceMs / _o.FrameMs);
-        _preRollFrames = Math.Max(0, _o.PreRollMs / _o.FrameMs);
-        _tailFrames = Math.Max(0, _o.TailMs / _o.FrameMs);
-        _minVoicedFrames = Math.Max(1, _o.MinVoicedMs / _o.FrameMs);
-        _maxFrames = Math.Max(_startFrames + 1, _o.MaxSegmentMs / _o.FrameMs);
+        _startFrames = Math.Max(1, _options.MinSpeechStartMs / _options.FrameMs);
+        _endFrames = Math.Max(1, _options.EndSilenceMs / _options.FrameMs);
+        _preRollFrames = Math.Max(0, _options.PreRollMs / _options.FrameMs);
+        _tailFrames = Math.Max(0, _options.TailMs / _options.FrameMs);
+        _minVoicedFrames = Math.Max(1, _options.MinVoicedMs / _options.FrameMs);
+        _maxFrames = Math.Max(_startFrames + 1, _options.MaxSegmentMs / _options.FrameMs);
 
         _pending = new float[_frameSize];
-        _levels = new double[Math.Max(1, _o.NoiseWindowMs / _o.FrameMs)];
+        _levels = new double[Math.Max(1, _options.NoiseWindowMs / _options.FrameMs)];
     }
 
-    public VadOptions Options => _o;
+    public VadOptions Options => _options;
     public bool InSpeech => _inSpeech;
 
     /// <summary>Optional listener told about every frame and about segments as they open, grow and close.</summary>
@@ -166,7 +166,7 @@ public sealed class VoiceActivitySegmenter
         double db = Dbfs(frame);
         LastFrameDb = db;
         NoiseFloorDb = TrackFloor(db);
-        double threshold = Math.Max(NoiseFloorDb + _o.SpeechMarginDb, _o.MinSpeechDbfs);
+        double threshold = Math.Max(NoiseFloorDb + _options.SpeechMarginDb, _options.MinSpeechDbfs);
         bool voiced = db > threshold;
 
         if (!_inSpeech)
@@ -251,7 +251,7 @@ public sealed class VoiceActivitySegmenter
         int keep = Math.Max(0, _segment.Count - Math.Max(0, dropTrailingFrames));
         int voiced = _voicedFrames;
         bool continuation = _continuation;
-        var start = TimeSpan.FromMilliseconds(_segmentStartFrame * _o.FrameMs);
+        var start = TimeSpan.FromMilliseconds(_segmentStartFrame * _options.FrameMs);
 
         var samples = new float[keep * _frameSize];
         for (int i = 0; i < keep; i++)
@@ -266,7 +266,7 @@ public sealed class VoiceActivitySegmenter
 
         // Drop anything too short to be a word: a click, a cough, a keyboard tap.
         var segment = voiced >= _minVoicedFrames && keep > 0
-            ? new SpeechSegment(samples, _o.SampleRate, start, continuation)
+            ? new SpeechSegment(samples, _options.SampleRate, start, continuation)
             : null;
         Observer?.Closed(segment);
         return segment;

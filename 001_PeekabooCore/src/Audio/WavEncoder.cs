@@ -44,15 +44,15 @@ public static class WavEncoder
         "data"u8.CopyTo(w[36..]);
         BinaryPrimitives.WriteInt32LittleEndian(w[40..], dataSize);
 
-        int o = HeaderSize;
-        foreach (float f in samples)
+        int offset = HeaderSize;
+        foreach (float sample in samples)
         {
-            float c = Math.Clamp(f, -1f, 1f);
+            float clamped = Math.Clamp(sample, -1f, 1f);
             // Round to nearest rather than truncating, so a round trip neither drifts low nor halves
             // the quantization step.
-            short v = (short)Math.Round(c * (c < 0 ? 32768f : 32767f));
-            BinaryPrimitives.WriteInt16LittleEndian(w[o..], v);
-            o += 2;
+            short pcm16 = (short)Math.Round(clamped * (clamped < 0 ? 32768f : 32767f));
+            BinaryPrimitives.WriteInt16LittleEndian(w[offset..], pcm16);
+            offset += 2;
         }
         return bytes;
     }
