@@ -131,48 +131,48 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
     /// error or a lost connection counts as the service refusing.</summary>
     private async Task RunAsync(Listener listener, LiveTranscriptionSettings settings)
     {
-        RealtimeConnection c = listener.Connection;
+        RealtimeConnection connection = listener.Connection;
         // Queued ahead of any audio, so the description reaches the service first.
-        c.Send(BuildStart(settings));
+        connection.Send(BuildStart(settings));
         string? cause;
         try
         {
             IRealtimeSocket socket;
-            using (CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(c.Lifetime.Token))
+            using (CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(connection.Lifetime.Token))
             {
                 timeout.CancelAfter(TimeSpan.FromSeconds(20));
                 socket = await _connector.ConnectAsync(LiveVoiceSession.Path, timeout.Token).ConfigureAwait(false);
             }
-            c.Attach(socket);
-            while (await socket.ReceiveAsync(c.Lifetime.Token).ConfigureAwait(false) is { } text)
+            connection.Attach(socket);
+            while (await socket.ReceiveAsync(connection.Lifetime.Token).ConfigureAwait(false) is { } text)
             {
                 JsonNode? e;
                 try { e = JsonNode.Parse(text); } catch (JsonException) { continue; }
                 switch ((string?)e?["type"])
                 {
                     case "session.started":
-                        c.Ready = true;
+                        connection.Ready = true;
                         break;
                     case "session.input_transcript.delta":
                         if ((string?)e!["delta"] is { Length: > 0 } delta) listener.Heard(delta, (int?)e["start_ms"]);
                         break;
                     case "error":
                         string line = (string?)e!["error"]?["message"] ?? "unknown error";
-                        if (!c.Ready) throw new LiveSessionException(line);
+                        if (!connection.Ready) throw new LiveSessionException(line);
                         Diagnostic?.Invoke("live transcription error: " + line);
                         break;
                 }
             }
             cause = "the connection closed" + (socket.CloseReason is { Length: > 0 } r ? " (" + r + ")" : "");
         }
-        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested && c.Fault == null) { cause = null; }
-        catch (Exception e) { cause = c.Fault ?? e.Message; }
+        catch (OperationCanceledException) when (connection.Lifetime.IsCancellationRequested && connection.Fault == null) { cause = null; }
+        catch (Exception e) { cause = connection.Fault ?? e.Message; }
         // Latched before Gone, so a segment that gives up on this listener already finds IsAvailable false.
-        if (cause != null && !c.Ready) _refused = true;
+        if (cause != null && !connection.Ready) _refused = true;
         listener.Gone = true;
-        c.Cancel();
+        connection.Cancel();
         if (cause == null) return;
-        Diagnostic?.Invoke((c.Ready ? "live transcription ended: " : "live transcription refused: ") + cause);
+        Diagnostic?.Invoke((connection.Ready ? "live transcription ended: " : "live transcription refused: ") + cause);
     }
 
     /// <summary>The streamed words of one segment, placed by where its audio begins in the session's stream.</summary>

@@ -85,16 +85,16 @@ public sealed class LiveVoiceSession : IAsyncDisposable
     {
         get
         {
-            RealtimeConnection? c = _connection;
-            return c != null && !c.Lifetime.IsCancellationRequested && !_receiver.IsCompleted;
+            RealtimeConnection? connection = _connection;
+            return connection != null && !connection.Lifetime.IsCancellationRequested && !_receiver.IsCompleted;
         }
     }
 
     public async Task ConnectAsync(CancellationToken ct)
     {
         if (_connection != null) throw new InvalidOperationException("Already connected.");
-        RealtimeConnection c = _connection = new(_time.GetUtcNow());
-        using CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(ct, c.Lifetime.Token);
+        RealtimeConnection connection = _connection = new(_time.GetUtcNow());
+        using CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(ct, connection.Lifetime.Token);
         IRealtimeSocket socket;
         try
         {
@@ -107,10 +107,10 @@ public sealed class LiveVoiceSession : IAsyncDisposable
         {
             throw new LiveSessionException("Couldn't connect to the live interviewer: " + e.Message);
         }
-        c.Attach(socket);
+        connection.Attach(socket);
         // The receiver starts only once the socket is attached, so a failed connect leaves
         // _receiver completed and a later start fails at once.
-        _receiver = ReceiveAsync(c, socket);
+        _receiver = ReceiveAsync(connection, socket);
     }
 
     /// <summary>
@@ -119,29 +119,29 @@ public sealed class LiveVoiceSession : IAsyncDisposable
     public async Task StartAsync(LiveVoiceConfig config, CancellationToken ct)
     {
         if (_connection == null) await ConnectAsync(ct).ConfigureAwait(false);
-        RealtimeConnection c = _connection!;
+        RealtimeConnection connection = _connection!;
         // A start already settled means a second call or an error before starting; a finished
         // receiver means the connection is gone, and waiting would only time out.
         if (_started.Task.IsCompleted || _receiver.IsCompleted)
             throw new LiveSessionException("The live interviewer connection closed before starting.");
-        using CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(ct, c.Lifetime.Token);
+        using CancellationTokenSource timeout = CancellationTokenSource.CreateLinkedTokenSource(ct, connection.Lifetime.Token);
         timeout.CancelAfter(TimeSpan.FromSeconds(20));
         // Queued, not written: the send loop delivers it, so the message is safe to send before
         // the confirmation is awaited.
-        c.Send(BuildStart(config));
+        connection.Send(BuildStart(config));
         try
         {
             string id = await _started.Task.WaitAsync(timeout.Token).ConfigureAwait(false);
             SessionId = id;
             // Ready is set only after the confirmation, so audio sent while starting is dropped
             // rather than reaching a session that does not exist yet.
-            c.Ready = true;
+            connection.Ready = true;
             return;
         }
         catch (OperationCanceledException) when (!ct.IsCancellationRequested)
         {
             // A failed send cancels the lifetime too; the start then fails with its error.
-            throw new LiveSessionException(c.Fault is { } fault ? "The live interviewer disconnected: " + fault
+            throw new LiveSessionException(connection.Fault is { } fault ? "The live interviewer disconnected: " + fault
                 : "The live interviewer didn't start in time.");
         }
     }
@@ -150,11 +150,11 @@ public sealed class LiveVoiceSession : IAsyncDisposable
     /// begun, or that are shorter than one sample are discarded rather than sent; an odd trailing byte is dropped.</summary>
     public void SendAudio(byte[] pcm)
     {
-        RealtimeConnection? c = _connection;
+        RealtimeConnection? connection = _connection;
         // Masking with ~1 rounds the length down to whole 16-bit samples: a 5-byte frame sends 4
         // bytes, and a 1-byte frame sends nothing.
-        if (c == null || !c.Ready || _closing || pcm.Length < 2) return;
-        c.Send("{\"type\":\"session.input_audio.append\",\"audio\":\""
+        if (connection == null || !connection.Ready || _closing || pcm.Length < 2) return;
+        connection.Send("{\"type\":\"session.input_audio.append\",\"audio\":\""
                + Convert.ToBase64String(pcm, 0, pcm.Length & ~1) + "\"}");
     }
 
@@ -162,14 +162,14 @@ public sealed class LiveVoiceSession : IAsyncDisposable
     /// what the call cost has arrived. A connection that never started closes at once.</summary>
     public async Task CloseAsync(TimeSpan timeout)
     {
-        RealtimeConnection? c = _connection;
+        RealtimeConnection? connection = _connection;
         // _closing is set before anything awaits, so a second CloseAsync returns immediately and
         // events arriving during the close are not reported as Ended.
-        if (c == null || _closing) return;
+        if (connection == null || _closing) return;
         _closing = true;
-        if (c.Ready)
+        if (connection.Ready)
         {
-            c.Send("{\"type\":\"session.close\",\"event_id\":\"close\"}");
+            connection.Send("{\"type\":\"session.close\",\"event_id\":\"close\"}");
             try
             {
                 // The wait is on _closed, which the receiver also completes when the connection
@@ -184,9 +184,9 @@ public sealed class LiveVoiceSession : IAsyncDisposable
     public async ValueTask DisposeAsync()
     {
         _closing = true;
-        RealtimeConnection? c = _connection;
-        if (c == null) return;
-        c.Cancel();
+        RealtimeConnection? connection = _connection;
+        if (connection == null) return;
+        connection.Cancel();
         try
         {
             // Cancelling the lifetime makes the receiver return quietly; awaiting it here means no
@@ -194,7 +194,7 @@ public sealed class LiveVoiceSession : IAsyncDisposable
             await _receiver.ConfigureAwait(false);
         }
         catch (OperationCanceledException) { }
-        await c.DisposeAsync().ConfigureAwait(false);
+        await connection.DisposeAsync().ConfigureAwait(false);
     }
 
     /// <summary>
@@ -227,12 +227,12 @@ public sealed class LiveVoiceSession : IAsyncDisposable
         return new JsonObject { ["type"] = "session.start", ["event_id"] = "start", ["session"] = session }.ToJsonString();
     }
 
-    private async Task ReceiveAsync(RealtimeConnection c, IRealtimeSocket socket)
+    private async Task ReceiveAsync(RealtimeConnection connection, IRealtimeSocket socket)
     {
         string? cause = null;
         try
         {
-            while (await socket.ReceiveAsync(c.Lifetime.Token).ConfigureAwait(false) is { } text)
+            while (await socket.ReceiveAsync(connection.Lifetime.Token).ConfigureAwait(false) is { } text)
             {
                 JsonNode? json;
                 // A message that is not JSON is skipped rather than ending the session.
@@ -243,9 +243,9 @@ public sealed class LiveVoiceSession : IAsyncDisposable
             // appended only when the socket recorded one.
             cause = "the connection closed" + (socket.CloseReason is { Length: > 0 } r ? " (" + r + ")" : "");
         }
-        catch (OperationCanceledException) when (c.Lifetime.IsCancellationRequested && c.Fault == null) { return; }
+        catch (OperationCanceledException) when (connection.Lifetime.IsCancellationRequested && connection.Fault == null) { return; }
         // A failed send cancels the lifetime as well; its error, not the cancellation, is the cause.
-        catch (Exception e) { cause = c.Fault ?? e.Message; }
+        catch (Exception e) { cause = connection.Fault ?? e.Message; }
         // Captured before the next line, which would otherwise make a started session look failed;
         // only a session that actually started reports Ended.
         bool wasStarted = _started.Task.IsCompletedSuccessfully;
