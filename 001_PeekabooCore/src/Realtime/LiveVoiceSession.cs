@@ -131,8 +131,7 @@ public sealed class LiveVoiceSession : IAsyncDisposable
         connection.Send(BuildStart(config));
         try
         {
-            string id = await _started.Task.WaitAsync(timeout.Token).ConfigureAwait(false);
-            SessionId = id;
+            SessionId = await _started.Task.WaitAsync(timeout.Token).ConfigureAwait(false);
             // Ready is set only after the confirmation, so audio sent while starting is dropped
             // rather than reaching a session that does not exist yet.
             connection.Ready = true;
