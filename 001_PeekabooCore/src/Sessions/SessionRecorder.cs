@@ -92,12 +92,12 @@ public sealed class SessionRecorder
     {
         // LoadAll returns newest first, so the first entry is the most recent session.
         var previous = _store?.LoadAll() is { Count: > 0 } runs ? runs[0] : null;
-        var set = _library?.Of(LibraryKind.Resume) ?? [];
+        var resumes = _library?.Of(LibraryKind.Resume) ?? [];
 
         var session = new CallSession
         {
             Role = "Quick session",
-            ResumeId = previous?.ResumeId ?? (set.Count > 0 ? set[0].Id : null),
+            ResumeId = previous?.ResumeId ?? (resumes.Count > 0 ? resumes[0].Id : null),
             Language = language,
             Length = length,
         };
