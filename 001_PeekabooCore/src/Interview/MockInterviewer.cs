@@ -53,13 +53,13 @@ public sealed class MockInterviewer
         // With no turns there is nothing to score, and the model is not called.
         if (turns.Count == 0) return "";
         var input = new StringBuilder();
-        foreach (var t in turns.Select((t, i) => (t, n: i + 1)))
+        foreach (var entry in turns.Select((t, i) => (Turn: t, Number: i + 1)))
         {
-            input.Append('Q').Append(t.n).Append(": ").AppendLine(t.t.Question);
+            input.Append('Q').Append(entry.Number).Append(": ").AppendLine(entry.Turn.Question);
             // Missing answers are marked explicitly so the per-question feedback still lines up
             // with Q1..Qn.
-            input.Append('A').Append(t.n).Append(": ")
-                 .AppendLine(string.IsNullOrWhiteSpace(t.t.Answer) ? "(no answer)" : t.t.Answer);
+            input.Append('A').Append(entry.Number).Append(": ")
+                 .AppendLine(string.IsNullOrWhiteSpace(entry.Turn.Answer) ? "(no answer)" : entry.Turn.Answer);
         }
         var instructions = $"""
             You are an experienced interviewer writing honest, useful feedback after a practice interview{Situation(ctx)}.
