@@ -26,7 +26,7 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
     private static readonly TimeSpan Poll = TimeSpan.FromMilliseconds(50);
 
     private readonly IRealtimeConnector _connector;
-    private readonly ISpeechTranscriber _file;
+    private readonly ISpeechTranscriber _fileTranscriber;
     private readonly Func<LiveTranscriptionSettings> _settings;
     private readonly TimeProvider _time;
     private readonly object _gate = new();
@@ -39,7 +39,7 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
         Func<LiveTranscriptionSettings> settings, TimeProvider? time = null)
     {
         _connector = connector;
-        _file = fileFallback;
+        _fileTranscriber = fileFallback;
         _settings = settings;
         _time = time ?? TimeProvider.System;
     }
@@ -89,7 +89,7 @@ public sealed class LiveTranscription : ISpeechTranscriber, IAsyncDisposable
             }
             Diagnostic?.Invoke("no live words for a segment; transcribing its recording instead");
         }
-        return await _file.TranscribeAsync(segment, prompt, ct).ConfigureAwait(false);
+        return await _fileTranscriber.TranscribeAsync(segment, prompt, ct).ConfigureAwait(false);
     }
 
     /// <summary>Closes every open session. Observers handed out stop streaming; new ones may be asked for.</summary>
