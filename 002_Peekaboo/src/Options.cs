@@ -21,7 +21,7 @@ namespace Peekaboo
        
         #region "Private Properties"
 
-        private static string _brosweDir;
+        private static string _browseDir;
 
         static bool _loaded;
         #endregion
@@ -55,7 +55,7 @@ namespace Peekaboo
         public static void Init()
         {
             _loaded = false;
-            _brosweDir = "";
+            _browseDir = "";
         }
        
          /// <summary>
@@ -64,9 +64,9 @@ namespace Peekaboo
          /// </summary>
          public static string ConvertToAscii(string workstr)
         {
-            byte[] encYes = System.Text.Encoding.Default.GetBytes(workstr);
-            byte[] wtfChars = System.Text.Encoding.Convert(System.Text.Encoding.Default, System.Text.Encoding.ASCII, encYes);
-            String newString = System.Text.Encoding.ASCII.GetString(wtfChars);
+            byte[] defaultBytes = System.Text.Encoding.Default.GetBytes(workstr);
+            byte[] asciiBytes = System.Text.Encoding.Convert(System.Text.Encoding.Default, System.Text.Encoding.ASCII, defaultBytes);
+            String newString = System.Text.Encoding.ASCII.GetString(asciiBytes);
             newString = newString.Replace('?', '_');
             return newString;
         }
@@ -203,11 +203,11 @@ namespace Peekaboo
             // the file changes.
             get { if (!_loaded)
                 LoadOptions();
-                return _brosweDir; }
+                return _browseDir; }
             set
             {
                 // Doubled backslashes are collapsed to single ones before the value is saved.
-                _brosweDir = value.Replace("\\\\", "\\");
+                _browseDir = value.Replace("\\\\", "\\");
                 SaveOptions();
             }
         }
@@ -226,7 +226,7 @@ namespace Peekaboo
                 XmlNode root = myxml.DocumentElement.SelectSingleNode("BrowseDir");
                 if(root != null)
                 {
-                    Options._brosweDir = root.InnerText;
+                    Options._browseDir = root.InnerText;
                 }
                
             }
@@ -249,7 +249,7 @@ namespace Peekaboo
             {
                 writer.WriteStartDocument();
                 writer.WriteStartElement("Options");
-                writer.WriteElementString("BrowseDir", _brosweDir);
+                writer.WriteElementString("BrowseDir", _browseDir);
 
                 
                 writer.WriteEndElement();
