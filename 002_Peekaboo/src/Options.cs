@@ -91,10 +91,10 @@ namespace Peekaboo
         {
             get
             {
-                string workingDir = _workingDir + "LIBRARY\\";
-                if (!Directory.Exists(workingDir))
-                    Directory.CreateDirectory(workingDir);
-                return workingDir;
+                string directory = _workingDir + "LIBRARY\\";
+                if (!Directory.Exists(directory))
+                    Directory.CreateDirectory(directory);
+                return directory;
             }
 
         }
@@ -102,10 +102,10 @@ namespace Peekaboo
         {
             get
             {
-                string workingDir = _workingDir + "IMPORT\\";
-                if (!Directory.Exists(workingDir))
-                    Directory.CreateDirectory(workingDir);
-                return workingDir;
+                string directory = _workingDir + "IMPORT\\";
+                if (!Directory.Exists(directory))
+                    Directory.CreateDirectory(directory);
+                return directory;
             }
 
         }        
@@ -113,10 +113,10 @@ namespace Peekaboo
         {
             get
             {
-                string workingDir = _workingDir + "TEMP\\";
-                if (!Directory.Exists(workingDir))
-                    Directory.CreateDirectory(workingDir);
-                return workingDir;
+                string directory = _workingDir + "TEMP\\";
+                if (!Directory.Exists(directory))
+                    Directory.CreateDirectory(directory);
+                return directory;
             }
 
         }
@@ -139,8 +139,7 @@ namespace Peekaboo
         {
             get
             {
-                string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\PeekabooSVN\\";
-                return path;
+                return Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\PeekabooSVN\\";
             }
 
         }
