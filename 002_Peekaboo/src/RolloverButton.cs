@@ -76,7 +76,7 @@ namespace Peekaboo
             return RolloverButtonType.NORMAL;
         }
 
-        private Bitmap GetRollImgage()
+        private Bitmap GetRollImage()
         {
             if (_rollType == RolloverButtonType.UNKNOWN)
             {
@@ -130,7 +130,7 @@ namespace Peekaboo
 
         void rolloverButton_MouseEnter(object sender, EventArgs e)
         {
-            this.BackgroundImage = GetRollImgage();
+            this.BackgroundImage = GetRollImage();
             this.BackColor = Color.Transparent;
             // Transparent flat-style colours keep the hover and press tints from covering the
             // rollover image.
