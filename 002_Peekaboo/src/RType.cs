@@ -71,20 +71,20 @@ namespace Peekaboo
         {
             if (outName == "")
             {
-                RType newR = new RType();
-                newR._name = inName;
-                newR._reverseRel = newR;
-                _rTypes.Add(newR);
+                RType selfReverse = new RType();
+                selfReverse._name = inName;
+                selfReverse._reverseRel = selfReverse;
+                _rTypes.Add(selfReverse);
                 return;
             }
-            RType newR2 = new RType();
-            newR2._name = inName;
-            RType newR3 = new RType();
-            newR3._name = outName;
-            newR2._reverseRel = newR3;
-            newR3._reverseRel = newR2;
-            _rTypes.Add(newR2);
-            _rTypes.Add(newR3);
+            RType inType = new RType();
+            inType._name = inName;
+            RType outType = new RType();
+            outType._name = outName;
+            inType._reverseRel = outType;
+            outType._reverseRel = inType;
+            _rTypes.Add(inType);
+            _rTypes.Add(outType);
         }
 
         /// <summary>
