@@ -78,9 +78,9 @@ namespace Peekaboo
             {
                 // Same running-mean update as above, but limited to the results that fell into
                 // this bin.
-                int workInt = binCount[bin] - 1;
-                binBase[bin] = ((workInt * binBase[bin]) + baseTime) / binCount[bin];
-                binTest[bin] = ((workInt * binTest[bin]) + newResult) / binCount[bin];
+                int previousCount = binCount[bin] - 1;
+                binBase[bin] = ((previousCount * binBase[bin]) + baseTime) / binCount[bin];
+                binTest[bin] = ((previousCount * binTest[bin]) + newResult) / binCount[bin];
             }
         }
 
