@@ -110,9 +110,9 @@ namespace Peekaboo
                     tempBins[20]++;
                 }
             }
-            for (int i2 = 0; i2 < LibrarySnapshot.numBins; i2++)
+            for (int i = 0; i < LibrarySnapshot.numBins; i++)
             {
-                bins.Add(tempBins[i2]);
+                bins.Add(tempBins[i]);
             }
         }
 
