@@ -124,7 +124,7 @@ namespace Peekaboo
                     // Reference comparison, so the same person is not quizzed twice in a row, unless
                     // nobody else matches the filter and test type; otherwise this would loop
                     // forever.
-                    if ((object)person == (object)GetSelected() && NumValidPeople(testType) > 1)
+                    if (person == GetSelected() && NumValidPeople(testType) > 1)
                     {
                         person = null;
                     }
@@ -464,7 +464,6 @@ namespace Peekaboo
         /// </summary>
         public static ArrayList SelectPeople(PerfType sortType, DisplayType displayType) {
             bool forceUpdate = false;
-            bool cacheStale = _Library._cacheStale;
 
             if (displayType != _Library._displayMode) {
                 _Library._displayMode = displayType;
@@ -472,7 +471,7 @@ namespace Peekaboo
             }
             if (sortType != _Library._sortType) { _Library._sortType = sortType;  forceUpdate = true; }
 
-            if (!cacheStale && !forceUpdate) return _Library._selectedPeople;
+            if (!_Library._cacheStale && !forceUpdate) return _Library._selectedPeople;
 
             // Cleared up front so the early returns for empty results still count as a fresh
             // cache.
@@ -643,7 +642,6 @@ namespace Peekaboo
             if (directory.Exists)
             {
                 // Get first two sub directories
-                DirectoryInfo[] topLevelDIs = directory.GetDirectories();
                 DirectoryInfo[] topLevelDirs = directory.GetDirectories();
                 List<string> dir2List = new List<string>();
                 // loop through first two sub directories
@@ -687,7 +685,7 @@ namespace Peekaboo
                 // NOW VERIFY ALL THE DATA
                 for (int i = 0; i < _Library._people.Count; i++)
                 {
-                    Person person = (Person)_Library._people[i];
+                    Person person = _Library._people[i];
                     person.VerifyData();
                     loadWait.SetProgress(i);
                 }
