@@ -162,16 +162,16 @@ namespace Peekaboo
         }
         public static int NumValidPeople(PerfType testType)
         {
-            int _numValidPeople = 0;
+            int numValidPeople = 0;
             foreach (Person person in _Library._people)
             {
                 if (PersonMatchesFilter(person) && PersonMatchesTestType(person, testType))
                 {
-                    _numValidPeople++;
+                    numValidPeople++;
                 }
             }
 
-            return _numValidPeople;
+            return numValidPeople;
         }
 
 
