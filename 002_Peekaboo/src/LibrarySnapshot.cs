@@ -178,7 +178,7 @@ namespace Peekaboo
          {
             snapshot.date = DateTime.Today;
             int sum = 0;
-            for (int bin = 0; bin < 21; ++bin)
+            for (int bin = 0; bin < numBins; ++bin)
             {
                int value = Options.Rand(25);
                snapshot.bins.Add(value);
@@ -192,7 +192,7 @@ namespace Peekaboo
             snapshot.date = snapshots[snapshots.Count - 1].date.AddDays(snapshots.Count);
             Snapshot previousSnapshot = snapshots[snapshots.Count - 1];
             int sum = 0;
-            for (int bin = 0; bin < 21; ++bin)
+            for (int bin = 0; bin < numBins; ++bin)
             {
                int value = previousSnapshot.bins[bin] + Options.Rand(7)-3;
                if(value < 0)
