@@ -259,10 +259,6 @@ namespace Peekaboo
 
       public void Save()
       {
-         List<Snapshot> snapshotList;
-
-         snapshotList = this.snapshots;
-
          // XML is built in memory first, so a failure while writing it leaves the existing file
          // untouched before FileMode.Create truncates it.
          MemoryStream memoryStream = new MemoryStream(0);
@@ -277,7 +273,7 @@ namespace Peekaboo
             {
                // Throws if snapshots is null, which is the state when no file was loaded and
                // nothing added.
-               foreach (Snapshot s in snapshotList)
+               foreach (Snapshot s in snapshots)
                {
                   xmlWriter.WriteStartElement("Snapshot");
                   s.Save(xmlWriter);
