@@ -19,8 +19,6 @@ namespace Peekaboo
       static LibrarySnapshot _photoSnapshot;
       static LibrarySnapshot _nameSnapshot;
       static LibrarySnapshot _descSnapshot;
-      #endregion Fields
-      #region Fields
       /// <summary>
       /// The -1 values mark a cached total as not yet computed; AddSnapshot resets them so the
       /// getters recompute.
