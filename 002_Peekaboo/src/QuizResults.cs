@@ -47,7 +47,7 @@ namespace Peekaboo
             // Bin width is 10000 / 20 = 500. For example, an average of 7350 goes to bin 14.
             // Averages from 10000 to 10499 give 20, which is clamped into the last bin, so
             // averages must be non-negative and below 10500.
-            int bin = (int)curPerson.AvgTime(testType) / (10000 / numBins);
+            int bin = (int)curPerson.AvgTime(testType) / (Library.maxTime / numBins);
             if (bin == numBins)
                 bin--;
             binCount[bin]++;
