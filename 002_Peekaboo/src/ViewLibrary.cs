@@ -42,12 +42,9 @@ namespace Peekaboo
 		{
 			InitializeComponent();
 
-			PersonChangedCallbackType d = new PersonChangedCallbackType(PersonChanged);
-			editPersonPanel1.SetPersonChangeCallback(d);
-			FilterChangedCallbackType dd = new FilterChangedCallbackType(FilterChanged);
-			filterPanel.SetFilterChangeCallback(dd);
-			FirstPersonCallbackType fp = new FirstPersonCallbackType(this.FirstPerson);
-			firstPersonPanel.SetFirstPersonCallback(fp);
+			editPersonPanel1.SetPersonChangeCallback(new PersonChangedCallbackType(PersonChanged));
+			filterPanel.SetFilterChangeCallback(new FilterChangedCallbackType(FilterChanged));
+			firstPersonPanel.SetFirstPersonCallback(new FirstPersonCallbackType(this.FirstPerson));
 
 			Library.SetIncludeArchive(false);
 
