@@ -507,8 +507,6 @@ namespace Peekaboo
             if (e.Index < 0)
                 return;
 
-            SizeF size;
-            size = new SizeF();
             KeyValue cur = (KeyValue)keyValueList.Items[e.Index];
 
             // The key is right-aligned to x = 50 and the value starts at x = 50, so the colons
@@ -516,7 +514,7 @@ namespace Peekaboo
             // 50 px starts left of the item's edge and is cut off. The value takes the list's
             // ForeColor, which timer1_Tick blinks while the fields differ from comparePerson.
             String strKey = cur.Key + ":  ";
-            size = e.Graphics.MeasureString(strKey, e.Font);
+            SizeF size = e.Graphics.MeasureString(strKey, e.Font);
             e.Graphics.DrawString(strKey, e.Font, Brushes.MidnightBlue, new PointF(50 - size.Width, e.Bounds.Y));
             using (SolidBrush valueBrush = new SolidBrush(keyValueList.ForeColor))
                 e.Graphics.DrawString(cur.Value, e.Font, valueBrush, new PointF(50, e.Bounds.Y));
