@@ -301,9 +301,9 @@ namespace Peekaboo
                 // Alternate Name
                 if (!isSimilar)
                 {
-                    if (thisPerson.FullAternateName != "")
+                    if (thisPerson.FullAlternateName != "")
                     {
-                        similarity = StringDiff.GetSimilarity(person.FullName, thisPerson.FullAternateName);
+                        similarity = StringDiff.GetSimilarity(person.FullName, thisPerson.FullAlternateName);
                         if (similarity > 0.8) isSimilar = true;
                     }
                 }
@@ -311,9 +311,9 @@ namespace Peekaboo
                 // Alternate Name comparison
                 if (!isSimilar)
                 {
-                    if (person.FullAternateName != "")
+                    if (person.FullAlternateName != "")
                     {
-                        similarity = StringDiff.GetSimilarity(person.FullAternateName, thisPerson.FullName);
+                        similarity = StringDiff.GetSimilarity(person.FullAlternateName, thisPerson.FullName);
                         if (similarity > 0.8) isSimilar = true;
                     }
                 }

@@ -60,7 +60,7 @@ namespace Peekaboo
             _valueLabels[0].Text = EditPersonPanel.TimeToString(person.BestTime(perfType));
             _valueLabels[1].Text = EditPersonPanel.TimeToString(tested ? person.AvgTime(perfType) : 0);
             _valueLabels[2].Text = person.NumPresentationsString(perfType);
-            _valueLabels[3].Text = person.LastQuized(perfType);
+            _valueLabels[3].Text = person.LastQuizzed(perfType);
             // The colour ramp takes 0..100 only.
             int familiarity = System.Math.Max(0, System.Math.Min(100, person.Familiarity(perfType)));
             _valueLabels[4].Text = familiarity.ToString() + "%";

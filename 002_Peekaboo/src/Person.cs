@@ -242,7 +242,7 @@ namespace Peekaboo
         {
             get { if (_altName == null) _altName = GetAlternateName(FirstName); return _altName; }
         }
-        public String FullAternateName
+        public String FullAlternateName
         {
             get { if (AlternateName != "") return AlternateName + " " + LastName; return ""; }
         }
@@ -313,7 +313,7 @@ namespace Peekaboo
             Performance perf = GetPerformance(perfType);
             return perf.NumPresentations.ToString();
         }
-        public string LastQuized(PerfType perfType)
+        public string LastQuizzed(PerfType perfType)
         {
             Performance perf = GetPerformance(perfType);
             DateTime date = perf.LastTested;

@@ -46,8 +46,8 @@ namespace Peekaboo.Classic.Tests
             Assert.Equal(2, loaded.NumPresentations(PerfType.NAME));
             Assert.Equal(2000, loaded.BestTime(PerfType.NAME));
             Assert.Equal(2500, loaded.AvgTime(PerfType.NAME));
-            Assert.Equal(DateTime.Today.ToShortDateString(), loaded.LastQuized(PerfType.NAME));
-            Assert.Equal("", loaded.LastQuized(PerfType.PHOTO));
+            Assert.Equal(DateTime.Today.ToShortDateString(), loaded.LastQuizzed(PerfType.NAME));
+            Assert.Equal("", loaded.LastQuizzed(PerfType.PHOTO));
             Assert.Equal("Lunch", Library.FindByGUID(bob.MyGuid).Events().Single().Description);
         }
 
