@@ -410,15 +410,15 @@ namespace Peekaboo
                     String strName = Options.ConvertToAscii(FirstName + LastName);
                     _dirName = Options.CleanString(strName);
                 }
-                String fullName = FirstName[0] + @"\" + _dirName + @"\";
+                String relativePath = FirstName[0] + @"\" + _dirName + @"\";
                 switch (PersonType)
                 {
                     case PersonType.LIVE:
-                        return Options.LibraryDirectory + fullName;
+                        return Options.LibraryDirectory + relativePath;
                     case PersonType.IMPORT:
-                        return Options.ImportDirectory + fullName;
+                        return Options.ImportDirectory + relativePath;
                     case PersonType.TEMP:
-                        return Options.TempDirectory + fullName;
+                        return Options.TempDirectory + relativePath;
                     default:
                         return "";
                 }
