@@ -1049,14 +1049,14 @@ namespace Peekaboo
                 return true;
             if (FullName.ToLower() == person.FullName.ToLower())
                 return true;
-            string fbURL1 = GetSocialNetURL(SocialNetType.FACEBOOK);
-            if (fbURL1 != "" && fbURL1 != null && fbURL1 == person.GetSocialNetURL(SocialNetType.FACEBOOK))
+            string fbURL = GetSocialNetURL(SocialNetType.FACEBOOK);
+            if (fbURL != "" && fbURL != null && fbURL == person.GetSocialNetURL(SocialNetType.FACEBOOK))
                 return true;
             string fbID = GetSocialNetProfileID(SocialNetType.FACEBOOK);
             if (fbID != "" && fbID != null && fbID == person.GetSocialNetProfileID(SocialNetType.FACEBOOK))
                 return true;
-            string lnURL1 = GetSocialNetURL(SocialNetType.LINKEDIN);
-            if (lnURL1 != "" && lnURL1 != null && lnURL1 == person.GetSocialNetURL(SocialNetType.LINKEDIN))
+            string lnURL = GetSocialNetURL(SocialNetType.LINKEDIN);
+            if (lnURL != "" && lnURL != null && lnURL == person.GetSocialNetURL(SocialNetType.LINKEDIN))
                 return true;
             string lnID = GetSocialNetProfileID(SocialNetType.LINKEDIN);
             if (lnID != "" && lnID != null && lnID == person.GetSocialNetProfileID(SocialNetType.LINKEDIN))
