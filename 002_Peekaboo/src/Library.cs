@@ -373,8 +373,7 @@ namespace Peekaboo
 
         public static void RenamePerson(string firstName, string lastName, string nickName, string maidenName)  // applying changes to name button used in person panel
         {
-            Person selected = _Library.selectedPerson;
-            selected.RenamePerson(firstName, lastName, nickName, maidenName);
+            _Library.selectedPerson.RenamePerson(firstName, lastName, nickName, maidenName);
         }
 
         public static void DeleteSelected()  // used for the button in person panel
