@@ -605,8 +605,7 @@ namespace Peekaboo
         /* Tags */
         public static void AddTag(string tag) {
             Tag thisTag = null;
-            bool foundIt = _Library._tagDic.TryGetValue(tag, out thisTag);
-            if (foundIt) {
+            if (_Library._tagDic.TryGetValue(tag, out thisTag)) {
                 thisTag.AddUse();
             }
             else {
@@ -617,8 +616,7 @@ namespace Peekaboo
 
         public static void RemoveTag(string tag) {
             Tag thisTag = null;
-            bool foundIt = _Library._tagDic.TryGetValue(tag, out thisTag);
-            if (foundIt) {
+            if (_Library._tagDic.TryGetValue(tag, out thisTag)) {
                 thisTag.RemoveUse();
             }
         }
@@ -626,8 +624,7 @@ namespace Peekaboo
         /* Fields */
         public static void AddField(string tag) {
             Tag thisTag = null;
-            bool foundIt = _Library._tagDic.TryGetValue(tag, out thisTag);
-            if (foundIt) {
+            if (_Library._tagDic.TryGetValue(tag, out thisTag)) {
                 thisTag.AddUse();
             }
             else {
