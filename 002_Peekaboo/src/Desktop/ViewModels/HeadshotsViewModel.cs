@@ -38,23 +38,23 @@ public sealed partial class HeadshotsViewModel : ObservableObject
     public Func<string?>? PickSavePath { get; set; }
 
     /// <summary>The picture being turned into a headshot.</summary>
-    [ObservablePropertyAttribute] private string? photoPath;
-    [ObservablePropertyAttribute] private BitmapImage? photo;
+    [ObservableProperty] private string? photoPath;
+    [ObservableProperty] private BitmapImage? photo;
 
-    [ObservablePropertyAttribute] private string style;
-    [ObservablePropertyAttribute] private string attire;
+    [ObservableProperty] private string style;
+    [ObservableProperty] private string attire;
 
     /// <summary>What came back.</summary>
-    [ObservablePropertyAttribute] private BitmapImage? result;
+    [ObservableProperty] private BitmapImage? result;
 
     /// <summary>
     /// Re-queries the Generate button whenever this flips, so it is disabled for as long as a
     /// request is running.
     /// </summary>
-    [ObservablePropertyAttribute, NotifyCanExecuteChangedFor(nameof(GenerateCommand))]
+    [ObservableProperty, NotifyCanExecuteChangedFor(nameof(GenerateCommand))]
     private bool isWorking;
-    [ObservablePropertyAttribute] private string? error;
-    [ObservablePropertyAttribute] private string? status;
+    [ObservableProperty] private string? error;
+    [ObservableProperty] private string? status;
 
     /// <summary>The finished picture's bytes, which is what gets saved.</summary>
     private byte[]? resultBytes;

@@ -34,8 +34,8 @@ public sealed partial class ChatTurn : ObservableObject
     /// Starts empty and grows as the streamed reply arrives, raising a change notification on each
     /// update so the view redraws.
     /// </summary>
-    [ObservablePropertyAttribute]
+    [ObservableProperty]
     private string _answer;
 
-    [ObservablePropertyAttribute] private bool _isStreaming;
+    [ObservableProperty] private bool _isStreaming;
 }
