@@ -17,7 +17,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private readonly LiveTranscriptBuilder _transcript = new();
     private readonly InterviewContext _context;
-    private readonly LiveMockServices _s;
+    private readonly LiveMockServices _services;
     private readonly System.TimeProvider _time;
     private readonly CancellationTokenSource _lifetime = new();
     private readonly ITimer _hangover;
@@ -33,7 +33,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
     {
         Session = session;
         _context = context;
-        _s = services;
+        _services = services;
         _time = services.Time ?? System.TimeProvider.System;
         Total = services.Scorer.Questions;
         services.Microphone.LevelChanged += (_, db) =>
@@ -52,7 +52,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
     {
         "Mock interview", Session.Role, Session.Company,
     }.Where(s => !string.IsNullOrWhiteSpace(s) && s != "Quick session"));
-    public string ModeLabel => "Live voice · " + _s.Model;
+    public string ModeLabel => "Live voice · " + _services.Model;
     public bool ShowTurnButtons => false;
     public string Progress => Number == 0
         ? $"About {Total} questions"
@@ -142,7 +142,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
         // The brief is built only after a connected session is in hand, so the early connection in
         // Prepare never waits on it. Total goes in as the planned number of questions.
-        var brief = LiveInterviewPrompt.Build(_s.Model, _context, Total, "marin");
+        var brief = LiveInterviewPrompt.Build(_services.Model, _context, Total, "marin");
         // Not awaited yet: starting the call and opening the devices run together, and the failure
         // path below waits for both.
         var start = voice.StartAsync(brief, _lifetime.Token);
@@ -158,8 +158,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             // Wait for OpenDevices before stopping the devices. Otherwise it could start them
             // after the Stop calls and leave them running.
             await devices.ConfigureAwait(true);
-            _s.Microphone.Stop();
-            _s.Player.Stop();
+            _services.Microphone.Stop();
+            _services.Player.Stop();
             await DropVoiceAsync().ConfigureAwait(true);
             // End closed the call while it was starting: the practice is over, not unavailable.
             if (Stage is MockStage.Scoring or MockStage.Done) return;
@@ -178,8 +178,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         if (Stage is MockStage.Scoring or MockStage.Done || _lifetime.IsCancellationRequested)
         {
             await devices.ConfigureAwait(true);
-            _s.Microphone.Stop();
-            _s.Player.Stop();
+            _services.Microphone.Stop();
+            _services.Player.Stop();
             return;
         }
 
@@ -216,27 +216,27 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private LiveVoiceSession NewVoice()
     {
-        _voice = _s.NewSession();
+        _voice = _services.NewSession();
         _voice.AudioReceived += OnAudio;
         _voice.TranscriptReceived += OnFragment;
-        _voice.Ended += reason => _s.Ui.Invoke(() => OnEnded(reason));
+        _voice.Ended += reason => _services.Ui.Invoke(() => OnEnded(reason));
         _voice.Diagnostic += m => App.Log("live-interviewer", m);
         return _voice;
     }
 
     private string? OpenDevices(LiveVoiceSession voice)
     {
-        try { _s.Player.Start(); }
+        try { _services.Player.Start(); }
         catch (Exception ex) { return "Couldn't play the interviewer's voice: " + ex.Message; }
         try
         {
-            _s.Microphone.Start(_s.CaptureOptions() with
+            _services.Microphone.Start(_services.CaptureOptions() with
             {
                 Observe = (speaker, rate) => speaker == Speaker.You
                     ? new LiveAudioUplink(pcm => Send(voice, pcm), rate)
                     : null,
             });
-            if (!_s.Microphone.EchoCancelled)
+            if (!_services.Microphone.EchoCancelled)
                 App.Log("live-interviewer",
                     "no echo cancellation on this microphone: it is held while the interviewer speaks");
             return null;
@@ -250,7 +250,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         // Scoring is set before the first await, so a second End press returns here instead of
         // closing and scoring twice.
         if (Stage is MockStage.Ready or MockStage.Scoring or MockStage.Done) return;
-        _s.Microphone.Stop();
+        _services.Microphone.Stop();
         Stage = MockStage.Scoring;          // the microphone is off, so this is true
         if (_voice is { } voice)
         {
@@ -258,7 +258,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             App.Log("live-interviewer",
                 $"session {voice.SessionId} closed after {voice.UsageSeconds:0}s billed");
         }
-        _s.Player.Stop();
+        _services.Player.Stop();
         // Flushes captions that a queued update has not yet shown, so the final question and
         // answer match the transcript being scored.
         UpdateCaptions();
@@ -272,7 +272,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
             try
             {
                 scorecard = await Task.Run(() =>
-                    _s.Scorer.ScorecardAsync(_context, turns, _lifetime.Token),
+                    _services.Scorer.ScorecardAsync(_context, turns, _lifetime.Token),
                     CancellationToken.None).ConfigureAwait(true);
             }
             catch (Exception ex) when (ex is not OperationCanceledException)
@@ -303,7 +303,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         // interviewer's voice before it got here: silencing it as well would
         // cut the candidate's own interruptions. On speakers the player's
         // output still reaches the microphone, hence the emitted-audio gate.
-        var mutted = !_s.Microphone.EchoCancelled
+        var mutted = !_services.Microphone.EchoCancelled
             && _time.GetUtcNow() - _lastVoice < PlaybackTail && _heard;
         // A zeroed buffer of the same length is sent instead of nothing, so the uplink keeps a
         // steady stream of audio.
@@ -324,13 +324,13 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
                     $"first words {(now - _clickedAt).TotalMilliseconds:0} ms after Start");
             }
         }
-        _s.Player.Write(pcm);
+        _services.Player.Write(pcm);
 
         // Until the first words arrive, the interviewer counts as speaking. After that it counts
         // as speaking for 450 ms past the last chunk above VoiceRms.
         var speaking = now - _lastVoice < VoiceHangover || !_heard;
         if (speaking != IsSpeaking && Stage is MockStage.Speaking or MockStage.Listening)
-            _s.Ui.Invoke(() =>
+            _services.Ui.Invoke(() =>
             {
                 // The stage is checked again on the UI thread because End or a disconnect may have
                 // changed it after the check above.
@@ -345,7 +345,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         // At most one caption update waits on the UI thread at a time. The flag is cleared before
         // the update, so a fragment that arrives during it queues another.
         if (Interlocked.Exchange(ref _captionsQueued, 1) == 0)
-            _s.Ui.Invoke(() => { Interlocked.Exchange(ref _captionsQueued, 0); UpdateCaptions(); });
+            _services.Ui.Invoke(() => { Interlocked.Exchange(ref _captionsQueued, 0); UpdateCaptions(); });
     }
 
     private void UpdateCaptions()
@@ -360,8 +360,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
     {
         // A disconnect reported after End started is expected and is ignored.
         if (Stage is MockStage.Scoring or MockStage.Done) return;
-        _s.Microphone.Stop();
-        _s.Player.Stop();
+        _services.Microphone.Stop();
+        _services.Player.Stop();
         Error = "The live interviewer disconnected (" + reason +
             "). Press End practice for your scorecard.";
         // Listening, not Ready or Done, keeps the End command usable so the transcript can still
@@ -397,7 +397,7 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     private void Save()
     {
-        try { _s.Store.Save(Session); }
+        try { _services.Store.Save(Session); }
         catch (IOException ex) { Error = "Couldn't save the practice: " + ex.Message; }
     }
 
@@ -413,8 +413,8 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
 
     public async ValueTask DisposeAsync()
     {
-        _s.Microphone.Stop();
-        _s.Player.Stop();
+        _services.Microphone.Stop();
+        _services.Player.Stop();
         // Cancel first, so the silence filler, the scorer and pending connects stop before the
         // session is disposed.
         await _lifetime.CancelAsync().ConfigureAwait(false);

@@ -15,7 +15,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
     public CallSession Session { get; }
 
     private readonly InterviewContext _context;
-    private readonly MockServices _s;
+    private readonly MockServices _services;
     private readonly System.TimeProvider _time;
     private readonly CancellationTokenSource _lifetime = new();
     // Cancelled by End: stops the question being fetched or spoken.
@@ -31,7 +31,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
     {
         Session = session;
         _context = context;
-        _s = services;
+        _services = services;
         _time = services.Time ?? System.TimeProvider.System;
         _asking = CancellationTokenSource.CreateLinkedTokenSource(_lifetime.Token);
         Total = services.Interviewer.Questions;
@@ -98,7 +98,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
         try
         {
             var turns = _turns.ToList();
-            reply = await Task.Run(() => _s.Interviewer.NextAsync(_context, turns, ct), CancellationToken.None)
+            reply = await Task.Run(() => _services.Interviewer.NextAsync(_context, turns, ct), CancellationToken.None)
                 .ConfigureAwait(true);
         }
         catch (OperationCanceledException) when (ct.IsCancellationRequested) { return; }
@@ -142,7 +142,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
     private async Task<bool> SpeakAsync(string text, CancellationToken ct)
     {
         Stage = MockStage.Speaking;
-        try { await _s.Voice.SpeakAsync(text, ct).ConfigureAwait(true); }
+        try { await _services.Voice.SpeakAsync(text, ct).ConfigureAwait(true); }
         catch (OperationCanceledException) when (ct.IsCancellationRequested) { return false; }
         // The words are on screen as well, so the interview can go on without sound.
         catch (Exception ex) { Error = "Couldn't play the interviewer's voice: " + ex.Message; }
@@ -154,7 +154,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
     private void Listen()
     {
         Stage = MockStage.Listening;
-        try { _s.Microphone.Start(_s.CaptureOptions()); }
+        try { _services.Microphone.Start(_services.CaptureOptions()); }
         catch (Exception ex) { Error = "Couldn't use the microphone: " + ex.Message; }
     }
 
@@ -176,14 +176,14 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
     {
         if (Stage != MockStage.Listening) return;
         // What was already said stays part of the answer.
-        _s.Microphone.Stop();
+        _services.Microphone.Stop();
         if (await SpeakAsync(Question, _asking.Token).ConfigureAwait(true)) Listen();
     }
 
     /// Closes the microphone and waits for the words still being transcribed.
     private async Task<string> StopListeningAsync()
     {
-        _s.Microphone.Stop();
+        _services.Microphone.Stop();
         Task pending;
         lock (_gate) pending = _transcribing;
         await pending.ConfigureAwait(true);
@@ -204,15 +204,15 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
         await previous.ConfigureAwait(false);
         try
         {
-            var text = (await _s.Transcriber.TranscribeAsync(segment, prompt, _lifetime.Token)
+            var text = (await _services.Transcriber.TranscribeAsync(segment, prompt, _lifetime.Token)
                 .ConfigureAwait(false)).Trim();
             if (text.Length == 0) return;
             string answer;
             lock (_gate) answer = _heard = _heard.Length == 0 ? text : _heard + " " + text;
-            _s.Ui(() => AnswerText = answer);
+            _services.Ui(() => AnswerText = answer);
         }
         catch (OperationCanceledException) { }
-        catch (Exception ex) { _s.Ui(() => Error = "Couldn't transcribe your answer: " + ex.Message); }
+        catch (Exception ex) { _services.Ui(() => Error = "Couldn't transcribe your answer: " + ex.Message); }
     }
 
     [RelayCommand]
@@ -233,7 +233,7 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
             try
             {
                 scorecard = await Task.Run(() =>
-                    _s.Interviewer.ScorecardAsync(_context, _turns, _lifetime.Token),
+                    _services.Interviewer.ScorecardAsync(_context, _turns, _lifetime.Token),
                     CancellationToken.None).ConfigureAwait(true);
             }
             catch (Exception ex) when (ex is not OperationCanceledException)
@@ -254,13 +254,13 @@ public sealed partial class MockInterviewViewModel : ObservableObject, IPractice
 
     private void Save()
     {
-        try { _s.Store.Save(Session); }
+        try { _services.Store.Save(Session); }
         catch (IOException ex) { Error = "Couldn't save the practice: " + ex.Message; }
     }
 
     public async ValueTask DisposeAsync()
     {
-        _s.Microphone.Stop();
+        _services.Microphone.Stop();
         await _lifetime.CancelAsync().ConfigureAwait(false);
         _asking.Dispose();
         _lifetime.Dispose();
