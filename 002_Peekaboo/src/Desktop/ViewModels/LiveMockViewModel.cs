@@ -303,11 +303,11 @@ public sealed partial class LiveMockViewModel : ObservableObject, IPracticeRoom
         // interviewer's voice before it got here: silencing it as well would
         // cut the candidate's own interruptions. On speakers the player's
         // output still reaches the microphone, hence the emitted-audio gate.
-        var mutted = !_services.Microphone.EchoCancelled
+        var muted = !_services.Microphone.EchoCancelled
             && _time.GetUtcNow() - _lastVoice < PlaybackTail && _heard;
         // A zeroed buffer of the same length is sent instead of nothing, so the uplink keeps a
         // steady stream of audio.
-        voice.SendAudio(mutted ? new byte[pcm.Length] : pcm);
+        voice.SendAudio(muted ? new byte[pcm.Length] : pcm);
     }
 
     private void OnAudio(byte[] pcm)

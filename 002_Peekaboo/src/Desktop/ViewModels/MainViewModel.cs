@@ -189,10 +189,10 @@ public sealed partial class MainViewModel : ObservableObject, IAsyncDisposable
 		if (!NeedsApiKey)
 		{
 			var client = _clientFactory(effective);
-			var fileModel = new OpenAiSpeechTranscriber(client, () => _settings.TranscriptionModel,
+			var fileTranscriber = new OpenAiSpeechTranscriber(client, () => _settings.TranscriptionModel,
 				() => (_recorder.Context ?? _settings.ToContext()).Language);
 			_session.Configure(
-				EnsureLiveTranscription(effective, fileModel),
+				EnsureLiveTranscription(effective, fileTranscriber),
 				new OpenAiAnswerGenerator(client, () => _settings.ChatModel));
 			// This is not awaited. Every failure it expects is caught inside, and cancelling it
 			// never blocks applying settings.
