@@ -174,7 +174,7 @@ public sealed class AnswerScroller
         _prompter.WordsPerMinute = _vm.Settings.SpeakingWordsPerMinute;
         // Hovering pauses the pace itself, since Advance is never reached; the reader resumes
         // where the pace stopped.
-        if (!_vm.Settings.AutoScrollAnswers || ((UIElement)_box).IsMouseOver)
+        if (!_vm.Settings.AutoScrollAnswers || _box.IsMouseOver)
         {
             return;
         }
@@ -224,7 +224,7 @@ public sealed class AnswerScroller
         {
             // Only a change made under the pointer counts as the reader's. Our own
             // scrolling has to be able to carry on.
-            if (e.VerticalChange != 0 && ((UIElement)_box).IsMouseOver)
+            if (e.VerticalChange != 0 && _box.IsMouseOver)
             {
                 _userMoved = true;
                 _requested = null;

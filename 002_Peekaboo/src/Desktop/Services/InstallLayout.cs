@@ -45,7 +45,7 @@ public sealed record InstallLayout(string Folder, string StartMenuFolder, string
                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Programs", "Peekaboo");
             var programs = Environment.GetFolderPath(Environment.SpecialFolder.Programs);
             // Uses the per-user Programs folder, so the shortcut needs no administrator rights.
-            return new InstallLayout(folder, Path.Combine(programs), UninstallRoot + "Peekaboo");
+            return new InstallLayout(folder, programs, UninstallRoot + "Peekaboo");
         }
     }
 }
