@@ -29,7 +29,7 @@ public sealed class LiveWords : IAsyncDisposable
             {
                 var interview = context();
                 return new LiveTranscriptionSettings(
-                    Model: "gpt-live-transcribe",
+                    Model: Peekaboo.Core.OpenAI.ModelCatalog.LiveTranscriptionModel,
                     Prompt: PromptBuilder.BuildTranscriptionPrompt(interview, session.Transcript),
                     Language: interview.Language,
                     Delay: "low");
