@@ -1,6 +1,6 @@
 using NAudio.Wave;
 using Peekaboo.Core.Audio;
-using NAudioAudio = NAudio.CoreAudioApi;
+using NAudio.CoreAudioApi;
 
 namespace Peekaboo.Desktop.Services;
 
@@ -12,7 +12,7 @@ public sealed class LiveAudioPlayer : ILivePlayer, IDisposable
 {
     private string? outputDeviceId;
     private readonly object _gate;
-    private NAudio.Wave.WasapiPlayer? _player;
+    private WasapiPlayer? _player;
     private BufferedWaveProvider? _buffer;
 
     public LiveAudioPlayer(string? outputDeviceId)
@@ -35,8 +35,8 @@ public sealed class LiveAudioPlayer : ILivePlayer, IDisposable
             {
                 DiscardOnBufferOverflow = true,
             };
-            var device = AudioDevices.Resolve(outputDeviceId, NAudioAudio.DataFlow.Render);
-            var player = new WasapiPlayerBuilder().WithDevice(device).WithCategory(NAudioAudio.AudioStreamCategory.Communications).WithSharedMode().Build();
+            var device = AudioDevices.Resolve(outputDeviceId, DataFlow.Render);
+            var player = new WasapiPlayerBuilder().WithDevice(device).WithCategory(AudioStreamCategory.Communications).WithSharedMode().Build();
             try
             {
                 player.Init(_buffer);
