@@ -207,7 +207,7 @@ public partial class MainWindow : Window
         }
     }
 
-        private void OnOpenUpdate(object sender, RoutedEventArgs e)
+    private void OnOpenUpdate(object sender, RoutedEventArgs e)
     {
         if (_vm.UpdateUrl is { } url) SessionExport.OpenHttps(url);
     }
