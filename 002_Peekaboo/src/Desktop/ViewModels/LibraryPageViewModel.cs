@@ -113,7 +113,7 @@ public sealed partial class LibraryPageViewModel : ObservableObject
 
     /// <summary>
     /// Opens a file picker and returns the chosen file's path, or null if the user backed out.
-    /// Injected by [ShellViewModel], where there's a [Window] to own the dialog.
+    /// Injected by HomeWindow, which owns the dialog.
     /// </summary>
     public Func<string?>? PickFile { get; set; }
 
