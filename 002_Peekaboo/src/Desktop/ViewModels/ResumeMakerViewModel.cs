@@ -204,5 +204,5 @@ public sealed partial class ResumeMakerViewModel(
     }
 
     [RelayCommand]
-    void Copy() => SessionExport.CopyAnswer(Output);
+    void Copy() => SessionExport.CopyText(Output);
 }

@@ -11,6 +11,6 @@ public partial class SessionDetailView : UserControl
 
     private void CopyMarkdown(object sender, RoutedEventArgs e)
     {
-        if (DataContext is SessionDetailViewModel detail) SessionExport.CopyAnswer(detail.ToMarkdown());
+        if (DataContext is SessionDetailViewModel detail) SessionExport.CopyText(detail.ToMarkdown());
     }
 }
