@@ -5,7 +5,7 @@ using System.Windows.Forms;
 namespace Peekaboo
 {
     /// <summary>
-    /// Tag list with check boxes; ShowNewButtion adds a box for typing a new tag. The caller
+    /// Tag list with check boxes; ShowNewButton adds a box for typing a new tag. The caller
     /// reads SelectedTags on OK.
     /// </summary>
     public class ChooseFilter : OkAbortDialog
@@ -43,7 +43,7 @@ namespace Peekaboo
             this.ResumeLayout(false);
         }
 
-        public void ShowNewButtion()
+        public void ShowNewButton()
         {
             textNewTag.Show();
             rolloverNewTag.Show();

@@ -296,7 +296,7 @@ namespace Peekaboo
 
             ChooseFilter form = new ChooseFilter();
             form.StartPosition = FormStartPosition.CenterParent;
-            form.ShowNewButtion();
+            form.ShowNewButton();
             form.SetTagList(Library.TagList);
             form.SetSelected(person.Tags());
 

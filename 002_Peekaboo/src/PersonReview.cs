@@ -424,7 +424,7 @@ namespace Peekaboo
         {
             ChooseFilter tagDlg = new ChooseFilter();
             tagDlg.StartPosition = FormStartPosition.CenterParent;
-            tagDlg.ShowNewButtion();
+            tagDlg.ShowNewButton();
             tagDlg.SetTagList(Library.TagList);
             // Tags are saved only when the dialog returns OK, but the view refreshes either way.
             if(tagDlg.ShowDialog() == DialogResult.OK)
